@@ -1,0 +1,89 @@
+// The typed commands: click, type, tap, press, release, drag, wait, show, quit.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public sealed class Shell
+	{
+		/// <summary>Seconds of frames run after each command.</summary>
+		public const float CommandTime = 0.2f;
+
+		public void Start(string scene)
+		{
+			SceneManager.LoadScene(scene);
+			EngineLoop.Step();
+			EngineLoop.Run(CommandTime);
+		}
+
+		/// <summary>Runs one command line; false once the user quits.</summary>
+		public bool Execute(string line)
+		{
+			var args = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+			if (args.Length == 0) return true;
+			switch (args[0])
+			{
+				case "quit": return false;
+				case "click": if (args.Length > 1 && Find<Button>(args[1]) is Button b && !b.Click()) Console.WriteLine(args[1] + " is not interactable"); break;
+				case "type": if (args.Length > 1 && Find<InputField>(args[1]) is InputField f && !f.Type(args.Length > 2 ? args[2] : "")) Console.WriteLine(args[1] + " is not interactable"); break;
+				case "tap": Input.SetMouseButton(true); EngineLoop.Run(0.05f); Input.SetMouseButton(false); break;
+				case "press": Input.SetMouseButton(true); break;
+				case "release": Input.SetMouseButton(false); break;
+				case "drag": Drag(args); break;
+				case "wait": EngineLoop.Run(args.Length > 1 && float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1); break;
+				case "show": Show(); break;
+				default: Console.WriteLine("commands: click <path>, type <path> <text>, tap, press, release, drag <dx> <dy>, wait <seconds>, show, quit"); break;
+			}
+			EngineLoop.Run(CommandTime);
+			return true;
+		}
+
+		static T Find<T>(string path) where T : Component
+		{
+			var c = GameObject.Find(path)?.GetComponent<T>();
+			if (c == null) Console.WriteLine($"no active {typeof(T).Name} at {path}");
+			return c;
+		}
+
+		static void Drag(string[] args)
+		{
+			var rest = args.Skip(1).SelectMany(x => x.Split(' ', StringSplitOptions.RemoveEmptyEntries)).ToArray();
+			if (rest.Length < 2 || !float.TryParse(rest[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var dx)
+				|| !float.TryParse(rest[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var dy)) { Console.WriteLine("drag <dx> <dy>"); return; }
+			var start = Input.mousePosition;
+			Input.SetMouseButton(true);
+			EngineLoop.Step();
+			for (int i = 1; i <= 10; i++)
+			{
+				Input.mousePosition = start + new Vector3(dx, dy) * (i / 10f);
+				EngineLoop.Step();
+			}
+			Input.SetMouseButton(false);
+			Input.mousePosition = start;
+		}
+
+		/// <summary>The scene and every shown text, button and input field, by path.</summary>
+		public static void Show()
+		{
+			Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
+			foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Show(root.transform, root.name);
+		}
+
+		static void Show(Transform t, string path)
+		{
+			if (!t.gameObject.activeInHierarchy || t.GetComponent<Canvas>() is Canvas c && !c.enabled) return;
+			if (t.GetComponent<Button>() is Button b && b.enabled)
+			{
+				Console.WriteLine($"  [button] {path} \"{b.GetComponentInChildren<Text>()?.text}\"{(b.interactable ? "" : " (disabled)")}");
+				return;
+			}
+			if (t.GetComponent<InputField>() is InputField f && f.enabled) Console.WriteLine($"  [input] {path}: \"{f.text}\"");
+			else if (t.GetComponent<Text>() is Text x && x.enabled && x.text != "") Console.WriteLine($"  {path}: \"{x.text}\"");
+			foreach (Transform child in t) Show(child, path + "/" + child.name);
+		}
+	}
+}
