@@ -9,7 +9,7 @@ namespace Host
 		{
 			Scenes.Register();
 			var shell = new Shell();
-			shell.Start(args.Length > 0 ? args[0] : "Main");
+			shell.Start(args.Length > 0 ? args[0] : "Boot");
 			for (string line; (line = Console.ReadLine()) != null;)
 			{
 				if (Console.IsInputRedirected) Console.WriteLine("> " + line);

@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -13,8 +14,10 @@ namespace Host
 		/// <summary>Seconds of frames run after each command.</summary>
 		public const float CommandTime = 0.2f;
 
+		/// <summary>Starts at a scene; past the boot, the managers it would have made are made first.</summary>
 		public void Start(string scene)
 		{
+			if (scene != "Boot") Object.Instantiate(Resources.Load<GameObject>("Managers"));
 			SceneManager.LoadScene(scene);
 			EngineLoop.Step();
 			EngineLoop.Run(CommandTime);
@@ -42,12 +45,16 @@ namespace Host
 			return true;
 		}
 
-		static T Find<T>(string path) where T : Component
+		/// <summary>The component at a path from a root, or at the end of a longer path.</summary>
+		public static T Find<T>(string path) where T : Component
 		{
-			var c = GameObject.Find(path)?.GetComponent<T>();
+			var c = GameObject.Find(path)?.GetComponent<T>()
+				?? Object.FindObjectsOfType<T>().FirstOrDefault(x => ("/" + Path(x.transform)).EndsWith("/" + path));
 			if (c == null) Console.WriteLine($"no active {typeof(T).Name} at {path}");
 			return c;
 		}
+
+		static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
 		static void Drag(string[] args)
 		{
@@ -83,6 +90,7 @@ namespace Host
 			}
 			if (t.GetComponent<InputField>() is InputField f && f.enabled) Console.WriteLine($"  [input] {path}: \"{f.text}\"");
 			else if (t.GetComponent<Text>() is Text x && x.enabled && x.text != "") Console.WriteLine($"  {path}: \"{x.text}\"");
+			else if (t.GetComponent<Image>() is Image i && i.enabled && i.sprite) Console.WriteLine($"  [image] {path}: {i.sprite.name}{(i.color == Color.gray ? " (locked)" : "")}");
 			foreach (Transform child in t) Show(child, path + "/" + child.name);
 		}
 	}

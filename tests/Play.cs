@@ -13,9 +13,13 @@ namespace Tests
 		public readonly List<string> Log = new List<string>();
 		readonly Shell shell = new Shell();
 
-		public Play(string scene)
+		/// <summary>Starts with an empty save unless keepSave.</summary>
+		public Play(string scene, bool keepSave = false)
 		{
 			EngineLoop.Reset();
+			var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unitygame-tests");
+			if (!keepSave && System.IO.Directory.Exists(path)) System.IO.Directory.Delete(path, true);
+			System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", path);
 			Scenes.Register();
 			Application.logMessageReceived += OnLog;
 			shell.Start(scene);

@@ -160,6 +160,8 @@ namespace UnityEngine
 				transform = rt;
 				return rt;
 			}
+			foreach (var required in type.GetCustomAttributes<RequireComponent>(true))
+				if (GetComponent(required.type) == null) AddComponent(required.type);
 			var c = Attach((Component)Activator.CreateInstance(type, true));
 			if (c is MonoBehaviour mb && IsLive)
 			{
@@ -363,6 +365,12 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute { }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		internal readonly Type type;
+		public RequireComponent(Type type) => this.type = type;
+	}
 	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
 	public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } }
 }

@@ -102,6 +102,7 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
+		public bool isLoaded => SceneManager.loaded.Contains(name);
 		public GameObject[] GetRootGameObjects() => EngineLoop.objects.Where(x => x.transform.parent == null).ToArray();
 	}
 
@@ -110,6 +111,8 @@ namespace UnityEngine.SceneManagement
 	{
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		static string pending, active = "";
+		static LoadSceneMode pendingMode;
+		internal static readonly List<string> loaded = new List<string>();
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
@@ -117,12 +120,14 @@ namespace UnityEngine.SceneManagement
 		public static bool IsRegistered(string name) => builders.ContainsKey(name);
 
 		public static Scene GetActiveScene() => new Scene { name = active };
+		public static Scene GetSceneByName(string name) => new Scene { name = name };
 
-		/// <summary>Loads at the end of the frame: what is not DontDestroyOnLoad goes, the new scene is built and woken.</summary>
-		public static void LoadScene(string sceneName)
+		/// <summary>Loads at the end of the frame: in Single mode what is not DontDestroyOnLoad goes first; the new scene is built and woken.</summary>
+		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
-			if (!builders.ContainsKey(sceneName)) throw new ArgumentException($"Scene '{sceneName}' is not in the build settings.");
+			if (!builders.ContainsKey(sceneName)) { Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it is not in the build settings"); return; }
 			pending = sceneName;
+			pendingMode = mode;
 		}
 
 		internal static void LoadPending()
@@ -130,13 +135,18 @@ namespace UnityEngine.SceneManagement
 			if (pending == null) return;
 			var name = pending;
 			pending = null;
-			foreach (var go in EngineLoop.objects.Where(x => x.transform.parent == null && !x.dontDestroy).ToList()) go.DestroyNow();
-			active = name;
+			if (pendingMode == LoadSceneMode.Single)
+			{
+				foreach (var go in EngineLoop.objects.Where(x => x.transform.parent == null && !x.dontDestroy).ToList()) go.DestroyNow();
+				loaded.Clear();
+				active = name;
+			}
+			loaded.Add(name);
 			EngineLoop.Deferred++;
 			try { builders[name](); }
 			finally { EngineLoop.Deferred--; }
 			EngineLoop.WakePending();
-			sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
+			sceneLoaded?.Invoke(GetSceneByName(name), pendingMode);
 		}
 	}
 

@@ -43,6 +43,7 @@ namespace UnityEngine
 
 	public sealed class Font : Object { }
 
+	[RequireComponent(typeof(RectTransform))]
 	public sealed class Canvas : Behaviour
 	{
 		public bool overrideSorting { get; set; }
@@ -61,11 +62,13 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool isTrigger { get; set; }
+		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 	}
 }
 
 namespace UnityEngine.UI
 {
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class Graphic : MonoBehaviour
 	{
 		public Color color { get; set; } = Color.white;
@@ -84,6 +87,7 @@ namespace UnityEngine.UI
 		public void SetNativeSize() { if (sprite && rectTransform) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Selectable : MonoBehaviour
 	{
 		/// <summary>Active, enabled and under no disabled canvas: what the player can see.</summary>

@@ -5,7 +5,6 @@ using UnityGame.App.Presenter;
 using UnityGame.App.Manager;
 using UnityGame.Ad;
 using UnityGame.Data;
-using UnityGame.Audio;
 using UnityGame.Core;
 using UnityGame.Develop;
 using UnityGame.Utility;

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityGame.App.Manager;
-using UnityGame.Audio;
 using UnityGame.Core;
 using UnityGame.Data;
 using UnityGame.Develop;

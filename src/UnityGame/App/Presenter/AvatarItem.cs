@@ -36,7 +36,7 @@ namespace UnityGame.App.Presenter
                     // A part counts as unlocked when it has no release data, has the Default
                     // release type, or a saved release id matches both its slot and its number.
                     var isUnlock = AvatarData.ReleaseData == null
-                                   || AvatarData.ReleaseData.Type == ReleaseType.Default
+                                   || AvatarData.ReleaseData.Type == ReleaseData.ReleaseType.Free
                                    || save.Any(y => y.IsSame(AvatarData.AvatarParts) && y.Id == AvatarData.No);
                     // Option prefabs may hold several sprites, each placed by the Canvas parameter
                     // with the same index; without one it sits at the origin.

@@ -6,10 +6,8 @@ using UniRx.Triggers;
 using PhotonRx;
 
 using UnityGame.App;
-using UnityGame.App.Data;
 using UnityGame.App.Network;
 using UnityGame.App.Presenter;
-using UnityGame.Utility.LoopStructure;
 using UnityGame.Core;
 using UnityGame.Data;
 

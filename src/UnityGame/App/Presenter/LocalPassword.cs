@@ -9,7 +9,7 @@ using UnityGame.Core.UI;
 using UnityGame.Utility;
 
 using UnityGame.App.Manager;
-using UnityGame.App.Scene.Local;
+using static UnityGame.App.Scene.Local;
 
 
 namespace UnityGame.App.Presenter

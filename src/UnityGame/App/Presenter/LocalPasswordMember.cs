@@ -7,7 +7,7 @@ using UnityGame.App.Manager;
 using UnityGame.Core.UI;
 using UnityGame.Utility;
 using UnityGame.Core;
-using UnityGame.App.Scene.Local;
+using static UnityGame.App.Scene.Local;
 
 namespace UnityGame.App.Presenter
 {

@@ -27,7 +27,7 @@ namespace UnityGame.App.Presenter
 		private void Start()
 		{
 			Observable.Return(Unit.Default)
-				.Where(_ => { return BattleLog.Ranking == 1; })
+				.Where(_ => { return Action.BattleLog.Ranking == 1; })
 				.DelayFrame(1)
 				.Subscribe(_ =>
 				{

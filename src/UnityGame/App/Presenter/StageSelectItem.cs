@@ -46,7 +46,7 @@ namespace UnityGame.App.Presenter
 
 					// A stage counts as cleared if it needs no release, or its id is in the
 					// released list; uncleared stages show a locked image.
-					bool isClear = (StageData.ReleaseData.Type == ReleaseData.TypeId.HaveNot)
+					bool isClear = (StageData.ReleaseData.Type == ReleaseData.ReleaseType.Free)
 						|| save.Any(y => y.Category == ReleaseId.CategoryId.Stage && y.Id == StageData.No);
 
 					this.AddImage(avatar.Data, !isClear);

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using UnityEngine.Events;
 using UniRx;
 using UnityGame.Core.UI;
@@ -38,7 +37,7 @@ namespace UnityGame.App.Presenter
 					{
 						item.OnSelecting().Subscribe(_ =>
 						{
-							UpdateDisplay(x.ReleaseData, x.No);
+							UpdateDisplay(x.ReleaseData, x.No, -1);
 							selecting = item;
 						});
 					}

@@ -28,7 +28,7 @@ namespace UnityGame.App.Presenter
       int selected = -1;
       // With _IsAll false, only stamps that need no release or are already released in the save
       // are listed.
-      this._DataStamp.StampData.Where(x => this._IsAll || x.ReleaseData.Type == ReleaseData.TypeId.None || save.ReleaseIds.Any(y => y.Category == ReleaseId.CategoryId.Stamp && y.Id == x.No)).ToList().ForEach(
+      this._DataStamp.StampData.Where(x => this._IsAll || x.ReleaseData.Type == ReleaseData.ReleaseType.Free || save.ReleaseIds.Any(y => y.Category == ReleaseId.CategoryId.Stamp && y.Id == x.No)).ToList().ForEach(
         x =>
         {
           var item = base.Create() as StampItem;

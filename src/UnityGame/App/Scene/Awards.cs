@@ -1,6 +1,7 @@
 namespace UnityGame.App.Scene
 {
   using System;
+  using BattleLog = UnityGame.App.Action.BattleLog;
   using System.Linq;
 
   using UniRx;
@@ -51,7 +52,7 @@ namespace UnityGame.App.Scene
 
     private void Start()
     {
-      var avatar = new Presenter.Avatar(this._DataAvatar, this._Avatar);
+      var avatar = new Presenter.Avatar(this._DataAvatar, this._Avatar, 1f);
       avatar.Load(SaveManager.Instance.Game.Avatar, false);
 
       var isTransition = false;

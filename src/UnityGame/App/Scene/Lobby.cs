@@ -6,6 +6,7 @@ using System.Linq;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Events;
+using PhotonRx;
 using UnityGame.Utility;
 
 namespace UnityGame.App.Scene

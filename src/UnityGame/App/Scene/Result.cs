@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NewResponse;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -10,15 +9,12 @@ using UniRx;
 using UniRx.Triggers;
 using UnityGame.Ad;
 using UnityGame.App.Action;
-using UnityGame.App.Action.Player;
-using UnityGame.App.Action.Weapon;
 using UnityGame.App.Manager;
 using UnityGame.App.Network;
 using UnityGame.Core;
 using UnityGame.Core.UI;
 using UnityGame.Data;
 using UnityGame.Utility;
-using UnityGame.Extension;
 
 namespace UnityGame.App.Scene
 {

@@ -10,7 +10,6 @@ using UnityGame.Ad;
 using UnityGame.App.Manager;
 using UnityGame.Core;
 using UnityGame.Core.UI;
-using UnityGame.Network.Photon.Presenter;
 
 namespace UnityGame.App.Scene
 {

@@ -13,7 +13,6 @@ using UnityGame.App.Presenter;
 using UnityGame.Core;
 using UnityGame.Core.UI;
 using UnityGame.Data;
-using UnityGame.Extension;
 
 namespace UnityGame.App.Scene
 {
@@ -48,7 +47,7 @@ namespace UnityGame.App.Scene
                 .Do(_ => PlaySe())
                 .Subscribe(_ => transitionBattleLobby());
 
-            var avatar = new Presenter.Avatar(data: _DataAvatar, parent: _Avatar, scale: 1.25f);
+            var avatar = new Presenter.Avatar(data: _DataAvatar, parent: _Avatar, scaling: 1.25f);
             avatar.Load(SaveManager.Instance.Game.Avatar);
             // Reloads the avatar whenever its holder is re-enabled, so edits made while it was
             // hidden show up.

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
 using UnityGame.App.Action.Player;
-using UnityGame.App.Action.Weapon;
+using Animator = UnityEngine.Animator;
 using UnityGame.App.Manager;
 using UnityGame.Core;
 using UnityGame.Utility;

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityGame.App.Presenter;
 using UnityGame.Core;
 using UnityGame.Data;
-using UnityGame.Menu;
 using UnityEngine.Events;
 using UnityGame.App.Manager;
 
@@ -32,7 +31,7 @@ namespace UnityGame.App.Action.Player
             /// <summary>
             /// Max means "keep the renderer's current sorting order".
             /// </summary>
-            public Sort.Type Sort { get; set; } = Sort.Type.Max;
+            public Sort.Type Sort { get; set; } = global::UnityGame.Core.Sort.Type.Max;
             public SpriteDrawMode DrawMode { get; set; }
             /// <summary>
             /// Negative leaves draw mode and size untouched, zero takes the width from the sprite

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UniRx;
-using UnityGame.Definition;
 using UnityGame.App.Action.Shell;
 using UnityGame.Touch;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UniRx;
 using UnityGame.Data;
-using UnityGame.Definition;
 
 using UnityGame.App.Scene;
 using UnityGame.App.Action.Shell;

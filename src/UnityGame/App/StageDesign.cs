@@ -1,0 +1,12 @@
+namespace UnityGame.App
+{
+	/// <summary>
+	/// A stage's look; its number is Config.DesignId.
+	/// </summary>
+	public enum StageDesign
+	{
+		Snow,
+		Jungle,
+		Desert,
+	}
+}

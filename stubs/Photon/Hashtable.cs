@@ -1,0 +1,17 @@
+// Stand-in for ExitGames.Client.Photon.Hashtable: a dictionary whose indexer gives null for a missing key.
+using System.Collections.Generic;
+
+namespace ExitGames.Client.Photon
+{
+	public class Hashtable : Dictionary<object, object>
+	{
+		public Hashtable() { }
+		public Hashtable(int capacity) : base(capacity) { }
+
+		public new object this[object key]
+		{
+			get => TryGetValue(key, out var v) ? v : null;
+			set => base[key] = value;
+		}
+	}
+}
