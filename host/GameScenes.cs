@@ -20,7 +20,14 @@ namespace Host
 			Resources.RegisterPrefab("Managers", Managers);
 			Resources.RegisterPrefab("UI/SettingName", SettingNamePopup);
 			RegisterParts();
+			RegisterSettings();
+			RegisterItems();
 		}
+
+		static partial void RegisterSettings();
+		static partial void RegisterItems();
+		static partial void TopSettings(Transform canvas);
+		static partial void TopItems(Transform canvas);
 
 		static T Data<T>() where T : ScriptableObject => Resources.Load<T>("Data/" + typeof(T).Name);
 
@@ -76,6 +83,8 @@ namespace Host
 			Label(Node("Coin", canvas, typeof(RectTransform)).AddComponent<Coin>().transform, "Text");
 			Node("Logo", canvas, typeof(RectTransform), typeof(Image)).AddComponent<ImageSetter>()
 				.Set("_Sprite_ja", Sprite("Logo_ja")).Set("_Sprite_en", Sprite("Logo_en")).Set("_Sprite_cn", Sprite("Logo_cn")).Set("_Sprite_tw", Sprite("Logo_tw"));
+			TopSettings(canvas);
+			TopItems(canvas);
 			Node("Top").AddComponent<UnityGame.App.Scene.Top>()
 				.Set("_DataAvatar", Data<DataAvatar>()).Set("_DataLobby", Data<DataLobby>()).Set("_BtnBattle", battle).Set("_Avatar", avatar);
 		}

@@ -16,7 +16,8 @@ namespace UnityGame.Core.UI
 
 		protected PopupParam _PopupParam;
 
-		readonly ReactiveProperty<bool> _IsOpen = new ReactiveProperty<bool>();
+		bool _IsOpen;
+		readonly Subject<Unit> _Open = new Subject<Unit>();
 		readonly Subject<Unit> _Close = new Subject<Unit>();
 		Subject<Unit> _Decide;
 
@@ -32,23 +33,24 @@ namespace UnityGame.Core.UI
 		public void Open()
 		{
 			_UI.SetActive(true);
-			_IsOpen.Value = true;
+			_IsOpen = true;
+			_Open.OnNext(Unit.Default);
 			_PopupParam?.OnOpen?.Invoke();
 		}
 
 		public void Close()
 		{
-			if (!_IsOpen.Value) return;
+			if (!_IsOpen) return;
 			_UI.SetActive(false);
-			_IsOpen.Value = false;
+			_IsOpen = false;
 			_Close.OnNext(Unit.Default);
 			_PopupParam?.OnClose?.Invoke();
 		}
 
 		/// <summary>
-		/// Fires when opened, and at once while open.
+		/// Fires at each open, and at once when subscribed while open.
 		/// </summary>
-		public IObservable<Unit> OnOpen() => _IsOpen.Where(x => x).Select(_ => Unit.Default);
+		public IObservable<Unit> OnOpen() => _IsOpen ? Observable.Merge(Observable.Return(Unit.Default), _Open) : _Open;
 
 		public IObservable<Unit> OnClose() => _Close;
 
