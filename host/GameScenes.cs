@@ -20,8 +20,10 @@ namespace Host
 			Resources.RegisterPrefab("Managers", Managers);
 			Resources.RegisterPrefab("UI/SettingName", SettingNamePopup);
 			RegisterParts();
+			RegisterLobby();
 			RegisterSettings();
 			RegisterItems();
+			RegisterResult();
 		}
 
 		static partial void RegisterSettings();
@@ -48,6 +50,9 @@ namespace Host
 			var fade = Canvas("Fade", root.transform);
 			var white = Node("White", fade, typeof(RectTransform), typeof(Image)).AddComponent<CanvasGroup>();
 			fade.gameObject.AddComponent<FadeManager>().Set("_Group", white);
+			var store = Node("Purchase", root.transform);
+			store.tag = "Purchase";
+			store.AddComponent<Purchase>();
 			return root;
 		}
 
@@ -78,6 +83,8 @@ namespace Host
 			battle.GetComponentInChildren<Text>().gameObject.AddComponent<TextSetter>().Set("_VariableName", "Top_Battle");
 			var setting = Button(canvas, "ButtonSetting", () => UnityGame.App.Manager.SceneManager.Instance.Change("Setting"), "");
 			setting.GetComponentInChildren<Text>().gameObject.AddComponent<TextSetter>().Set("_VariableName", "Top_Setting");
+			var local = Button(canvas, "ButtonLocal", () => UnityGame.App.Manager.SceneManager.Instance.Change("Local"), "");
+			local.GetComponentInChildren<Text>().gameObject.AddComponent<TextSetter>().Set("_VariableName", "Top_Local");
 			var ranking = Button(canvas, "ButtonRanking", () => UnityGame.App.Manager.SceneManager.Instance.Change("Ranking"), "");
 			ranking.GetComponentInChildren<Text>().gameObject.AddComponent<TextSetter>().Set("_VariableName", "Top_Ranking");
 			Label(Node("Coin", canvas, typeof(RectTransform)).AddComponent<Coin>().transform, "Text");

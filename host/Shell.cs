@@ -1,4 +1,4 @@
-// The typed commands: click, type, tap, press, release, drag, wait, show, quit.
+// The typed commands: click, type, tap, press, release, drag, wait, show, photon, quit.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -39,7 +39,8 @@ namespace Host
 				case "drag": Drag(args); break;
 				case "wait": EngineLoop.Run(args.Length > 1 && float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 1); break;
 				case "show": Show(); break;
-				default: Console.WriteLine("commands: click <path>, type <path> <text>, tap, press, release, drag <dx> <dy>, wait <seconds>, show, quit"); break;
+				case "photon": Photon(args); break;
+				default: Console.WriteLine("commands: click <path>, type <path> <text>, tap, press, release, drag <dx> <dy>, wait <seconds>, show, photon join|leave <name>, quit"); break;
 			}
 			EngineLoop.Run(CommandTime);
 			return true;
@@ -55,6 +56,14 @@ namespace Host
 		}
 
 		static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+
+		/// <summary>Remote players join or leave the current room.</summary>
+		static void Photon(string[] args)
+		{
+			var join = args.Length == 3 && args[1] == "join";
+			if (args.Length < 3 || !join && args[1] != "leave") Console.WriteLine("photon join|leave <name>");
+			else if (join ? PhotonHost.AddRemotePlayer(args[2]) == null : !PhotonHost.RemoveRemotePlayer(args[2])) Console.WriteLine("no room, or no such player");
+		}
 
 		static void Drag(string[] args)
 		{
@@ -80,18 +89,19 @@ namespace Host
 			foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Show(root.transform, root.name);
 		}
 
-		static void Show(Transform t, string path)
+		/// <summary>A button shows its label; the texts under it are not listed again.</summary>
+		static void Show(Transform t, string path, bool inButton = false)
 		{
 			if (!t.gameObject.activeInHierarchy || t.GetComponent<Canvas>() is Canvas c && !c.enabled) return;
 			if (t.GetComponent<Button>() is Button b && b.enabled)
 			{
 				Console.WriteLine($"  [button] {path} \"{b.GetComponentInChildren<Text>()?.text}\"{(b.interactable ? "" : " (disabled)")}");
-				return;
+				inButton = true;
 			}
-			if (t.GetComponent<InputField>() is InputField f && f.enabled) Console.WriteLine($"  [input] {path}: \"{f.text}\"");
-			else if (t.GetComponent<Text>() is Text x && x.enabled && x.text != "") Console.WriteLine($"  {path}: \"{x.text}\"");
+			else if (t.GetComponent<InputField>() is InputField f && f.enabled) Console.WriteLine($"  [input] {path}: \"{f.text}\"");
+			else if (t.GetComponent<Text>() is Text x && x.enabled && x.text != "" && !inButton) Console.WriteLine($"  {path}: \"{x.text}\"");
 			else if (t.GetComponent<Image>() is Image i && i.enabled && i.sprite) Console.WriteLine($"  [image] {path}: {i.sprite.name}{(i.color == Color.gray ? " (locked)" : "")}");
-			foreach (Transform child in t) Show(child, path + "/" + child.name);
+			foreach (Transform child in t) Show(child, path + "/" + child.name, inButton);
 		}
 	}
 }

@@ -13,14 +13,16 @@ namespace Tests
 		public readonly List<string> Log = new List<string>();
 		readonly Shell shell = new Shell();
 
-		/// <summary>Starts with an empty save unless keepSave.</summary>
-		public Play(string scene, bool keepSave = false)
+		/// <summary>Starts with an empty save unless keepSave; setup runs on the emptied engine and server, before the scene.</summary>
+		public Play(string scene, bool keepSave = false, System.Action setup = null)
 		{
+			PhotonHost.Reset();
 			EngineLoop.Reset();
-			var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unitygame-tests");
+			var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unitygame-tests-" + System.Environment.ProcessId);
 			if (!keepSave && System.IO.Directory.Exists(path)) System.IO.Directory.Delete(path, true);
 			System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", path);
 			Scenes.Register();
+			setup?.Invoke();
 			Application.logMessageReceived += OnLog;
 			shell.Start(scene);
 		}
@@ -33,10 +35,10 @@ namespace Tests
 			return this;
 		}
 
-		public string Text(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+		public string Text(string path) => Shell.Find<UnityEngine.UI.Text>(path).text;
 
 		/// <summary>Whether the text at the path is on screen.</summary>
-		public bool Shown(string path) => GameObject.Find(path)?.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text t && UnityEngine.UI.Selectable.Shown(t);
+		public bool Shown(string path) => Shell.Find<UnityEngine.UI.Text>(path) is UnityEngine.UI.Text t && UnityEngine.UI.Selectable.Shown(t);
 
 		public void Dispose() => Application.logMessageReceived -= OnLog;
 	}

@@ -27,8 +27,7 @@ namespace UnityGame.App.Manager
 		/// </summary>
 		void OnLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
 		{
-			if (mode == UnityEngine.SceneManagement.LoadSceneMode.Single)
-				foreach (Transform ui in _Root) Destroy(ui.gameObject);
+			foreach (Transform ui in _Root) Destroy(ui.gameObject);
 		}
 
 		/// <summary>
