@@ -16,7 +16,7 @@ namespace Tests
 		static SaveManager Save => SaveManager.Instance;
 		static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 		static int Badges => RakutenReward.GetInstance().GetUnclaimedCount();
-		static string Dir => Path.Combine(Path.GetTempPath(), "unitygame-tests");
+		static string Dir => Application.persistentDataPath;
 
 		/// <summary>What the battle leaves behind.</summary>
 		static void Match(int ranking, int kill, int players, bool rank)
@@ -35,8 +35,7 @@ namespace Tests
 		public void Awards_ShowsThePodiumForThePlace_AndATapAfterTheHeldPressGoesToTheResult()
 		{
 			Match(2, 0, 4, rank: true);
-			Input.SetMouseButton(true);
-			using var play = new Play("Awards");
+			using var play = new Play("Awards", setup: () => Input.SetMouseButton(true));
 			Assert.Equal("Podium2", GameObject.Find("Canvas/Podium").GetComponent<Image>().sprite.name);
 			Assert.True(Active("Canvas/Light") && Active("Canvas/Effect2") && !Active("Canvas/Bg"));
 			Assert.Equal("Win", Host.Shell.Find<AudioSource>("SoundManager/Bgm").clip.name);
@@ -83,12 +82,12 @@ namespace Tests
 		[Fact]
 		public void Ranking_PostsTheScore_ShowsTheRankAndTheBoardBestFirst()
 		{
-			Environment.SetEnvironmentVariable("NCMB_DATA_DIR", Path.Combine(Dir, "ncmb"));
+			var ncmb = Directory.CreateTempSubdirectory().FullName;
+			Environment.SetEnvironmentVariable("NCMB_DATA_DIR", ncmb);
 			try
 			{
 				using (new Play("Top")) { Save.Game.PlayerName = "Me"; Save.Game.BattleLog.CoinTotal = 100; Save.Save(); }
-				Directory.CreateDirectory(Path.Combine(Dir, "ncmb"));
-				File.WriteAllText(Path.Combine(Dir, "ncmb", "Ranking.json"), "[{\"guid\":\"a\",\"name\":\"Ann\",\"score\":500},"
+				File.WriteAllText(Path.Combine(ncmb, "Ranking.json"), "[{\"guid\":\"a\",\"name\":\"Ann\",\"score\":500},"
 					+ "{\"guid\":\"b\",\"name\":\"Ben\",\"score\":50},{\"guid\":\"c\",\"name\":\"Cat\",\"score\":300},{\"guid\":\"d\",\"name\":\"Dan\",\"score\":10}]");
 				for (int visit = 0; visit < 2; visit++)
 				{
@@ -104,7 +103,11 @@ namespace Tests
 					Assert.Equal(3 * 120 + 2 * 80 + 4 * 10 + 10f, ((RectTransform)content).sizeDelta.y);
 				}
 			}
-			finally { Environment.SetEnvironmentVariable("NCMB_DATA_DIR", null); }
+			finally
+			{
+				Environment.SetEnvironmentVariable("NCMB_DATA_DIR", null);
+				Directory.Delete(ncmb, true);
+			}
 		}
 
 		[Fact]

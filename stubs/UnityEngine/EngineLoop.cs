@@ -20,13 +20,14 @@ namespace UnityEngine
 		internal static event Action FrameStarted;
 		internal static event Action FrameEnded;
 
-		/// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, then the frame end (destroys, scene loads).</summary>
+		/// <summary>Runs one frame: Start, triggers, Update, coroutines, LateUpdate, then the frame end (destroys, scene loads).</summary>
 		public static void Step()
 		{
 			Time.Advance(FrameTime);
 			Input.BeginFrame();
 			FrameStarted?.Invoke();
 			foreach (var mb in Live()) if (!mb.started) { mb.started = true; mb.Send("Start"); }
+			Physics.Step();
 			foreach (var mb in Live()) if (mb.started) mb.Send("Update");
 			foreach (var c in coroutines.ToList()) if (c.lastFrame < Time.frameCount) c.Resume();
 			foreach (var mb in Live()) if (mb.started) mb.Send("LateUpdate");

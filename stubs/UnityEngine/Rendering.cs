@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: renderers, audio, animator, physics bodies and camera as plain state (nothing is drawn, played or simulated).
+// Stand-in for UnityEngine: renderers, audio, animator and camera as plain state (nothing is drawn or played).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -62,26 +62,22 @@ namespace UnityEngine
 		public bool IsName(string name) => this.name == name;
 	}
 
-	/// <summary>Keeps its parameters; the state is the last trigger set (or the entry state), one second long.</summary>
-	public sealed class Animator : Behaviour
+	/// <summary>Keeps its parameters; the state is the last trigger set (or the entry state, again at each enable), one second long.</summary>
+	public sealed class Animator : MonoBehaviour
 	{
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-		string state = "Entry";
+		string entry = "Entry", state = "Entry";
 		float since;
 
-		public string entryState { set { state = value; since = Time.time; } }
+		public string entryState { set => entry = state = value; }
+		void OnEnable() => (state, since) = (entry, Time.time);
 		public static int StringToHash(string name) => name.GetHashCode();
-		public void SetTrigger(string name) => entryState = name;
+		public void SetTrigger(string name) => (state, since) = (name, Time.time);
 		public void SetInteger(int id, int value) => parameters[id] = value;
 		public void SetBool(int id, bool value) => parameters[id] = value;
 		public int GetInteger(int id) => parameters.TryGetValue(id, out var v) ? (int)v : 0;
 		public bool GetBool(int id) => parameters.TryGetValue(id, out var v) && (bool)v;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { name = state, normalizedTime = Time.time - since };
-	}
-
-	public sealed class Rigidbody : Component
-	{
-		public bool isKinematic { get; set; }
 	}
 
 	public sealed class Camera : Behaviour

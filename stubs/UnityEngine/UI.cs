@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: events, the UI components (no rendering), placeholder sprites and fonts, colliders.
+// Stand-in for UnityEngine: events, the UI components (no rendering), placeholder sprites and fonts.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -57,12 +57,6 @@ namespace UnityEngine
 		public float alpha { get; set; } = 1;
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
-	}
-
-	public class Collider : Component
-	{
-		public bool isTrigger { get; set; }
-		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 	}
 }
 

@@ -49,7 +49,16 @@ namespace UnityGame.App.Manager
 		{
 			var fade = FadeManager.Instance;
 			if (fade && fade.IsTransition) fade.WhiteIn(FadeSec, () => { fade.IsTransition = false; Showed(); });
-			else Showed();
+			else StartCoroutine(ShowedNextFrame());
+		}
+
+		/// <summary>
+		/// After the new scene has started.
+		/// </summary>
+		System.Collections.IEnumerator ShowedNextFrame()
+		{
+			yield return null;
+			Showed();
 		}
 
 		static void Showed()
