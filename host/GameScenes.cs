@@ -21,6 +21,7 @@ namespace Host
 			Resources.RegisterPrefab("UI/SettingName", SettingNamePopup);
 			RegisterParts();
 			RegisterLobby();
+			RegisterBattle();
 			RegisterSettings();
 			RegisterItems();
 			RegisterResult();

@@ -93,6 +93,7 @@ namespace Host
 		static void Show(Transform t, string path, bool inButton = false)
 		{
 			if (!t.gameObject.activeInHierarchy || t.GetComponent<Canvas>() is Canvas c && !c.enabled) return;
+			if (t.tag.StartsWith("Player")) Console.WriteLine($"  [{t.tag}] {path} at {t.position}");
 			if (t.GetComponent<Button>() is Button b && b.enabled)
 			{
 				Console.WriteLine($"  [button] {path} \"{b.GetComponentInChildren<Text>()?.text}\"{(b.interactable ? "" : " (disabled)")}");

@@ -26,6 +26,10 @@ namespace UnityGame.Data
 		/// Rank match settings.
 		/// </summary>
 		public StageMatchingData Matching;
+		/// <summary>
+		/// The floor grid, row y first.
+		/// </summary>
+		public FloorData Floor;
 
 		/// <summary>
 		/// Start position and rotation.
