@@ -8,7 +8,11 @@ public static class LeanTween
 {
 	static readonly List<LTDescr> tweens = new List<LTDescr>();
 
-	static LeanTween() => EngineLoop.FrameStarted += Update;
+	static LeanTween()
+	{
+		EngineLoop.FrameStarted += Update;
+		EngineLoop.Resetting += tweens.Clear;
+	}
 
 	static void Update()
 	{

@@ -27,7 +27,11 @@ namespace NCMB
 	{
 		static List<Action> pending = new List<Action>();
 
-		static NCMBStore() => EngineLoop.FrameStarted += Run;
+		static NCMBStore()
+		{
+			EngineLoop.FrameStarted += Run;
+			EngineLoop.Resetting += () => pending.Clear();
+		}
 
 		static void Run()
 		{

@@ -137,7 +137,7 @@ namespace UniRx
 	/// <summary>Engine frame clock: a virtual-time scheduler on Time.time plus frame-count delays, stepped by EngineLoop.FrameStarted.</summary>
 	static class FrameClock
 	{
-		public static readonly HistoricalScheduler Scheduler;
+		public static HistoricalScheduler Scheduler { get; private set; }
 		static readonly List<(long At, Action Run)> pending = new List<(long, Action)>();
 		static DateTimeOffset target;
 		static float last;
@@ -149,6 +149,7 @@ namespace UniRx
 			target = new DateTimeOffset(2000, 1, 1, 0, 0, 0, TimeSpan.Zero) + TimeSpan.FromSeconds(last);
 			Scheduler = new HistoricalScheduler(target);
 			EngineLoop.FrameStarted += Tick;
+			EngineLoop.Resetting += () => { Scheduler = new HistoricalScheduler(target); pending.Clear(); };
 		}
 
 		public static void After(int frames, Action run) => pending.Add((frame + Math.Max(frames, 1), run));

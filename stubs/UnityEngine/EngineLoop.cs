@@ -19,6 +19,8 @@ namespace UnityEngine
 		internal static bool BuildingAsset;
 		internal static event Action FrameStarted;
 		internal static event Action FrameEnded;
+		/// <summary>Raised by Reset: the stand-ins drop the work they hold for later.</summary>
+		internal static event Action Resetting;
 
 		/// <summary>Runs one frame: Start, triggers, Update, coroutines, LateUpdate, then the frame end (destroys, scene loads).</summary>
 		public static void Step()
@@ -82,6 +84,7 @@ namespace UnityEngine
 			foreach (var go in objects.Where(x => x.transform.parent == null).ToList()) go.DestroyNow();
 			coroutines.Clear();
 			destroyQueue.Clear();
+			Resetting?.Invoke();
 		}
 	}
 

@@ -1,0 +1,101 @@
+using System.Linq;
+using UniRx;
+using UnityEngine;
+using UnityGame.App.Action;
+using UnityGame.App.Action.Shell;
+using UnityGame.App.Manager;
+using Xunit;
+
+namespace Tests
+{
+	public class BattleTests
+	{
+		static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+		static Transform Player => GameObject.FindWithTag("Player1")?.transform;
+
+		/// <summary>The battle offline, on the first stage.</summary>
+		static Play Battle()
+		{
+			UnityGame.App.Network.Config.Reset();
+			return new Play("Battle");
+		}
+
+		/// <summary>A shell of another player, fired into the local one.</summary>
+		static void Hit(int damage)
+		{
+			var shell = Object.Instantiate(Resources.Load<GameObject>("Shell"), Player.position + new Vector3(0, 0.3f, -0.3f), Quaternion.identity);
+			shell.GetComponent<Shell>().SetParam(new Shell.Param { Dir = Vector3.forward, ID = 2, Life = 1, Damage = damage });
+			EngineLoop.Run(0.3f);
+		}
+
+		[Fact]
+		public void Offline_TheCountdownStartsPlay_DragMovesCellByCell_BlocksAndWallsStop_AShotBreaksABlock()
+		{
+			using var play = Battle().Do("drag 50 0");
+			Assert.True(Player.position == new Vector3(1.5f, 0, 1.5f));
+			play.Do("wait 5", "drag 50 0", "wait 1", "drag 50 0", "wait 1");
+			Assert.True(Player.position == new Vector3(2.5f, 0, 1.5f));
+			play.Do("tap", "wait 1", "drag 50 0", "wait 1");
+			Assert.True(Player.position == new Vector3(3.5f, 0, 1.5f));
+			play.Do("drag -50 0", "wait 1", "drag -50 0", "wait 1", "drag -50 0", "wait 1", "drag -50 0", "wait 1");
+			Assert.True(Player.position == new Vector3(1.5f, 0, 1.5f));
+		}
+
+		[Fact]
+		public void Shells_LowerTheVitality_AtZeroThePlayerIsGone_AndLoses()
+		{
+			using var play = Battle().Do("wait 5");
+			float rate = 0;
+			var vitality = Player.GetComponent<IVitality>();
+			vitality.OnChangeRate().Subscribe(x => rate = x);
+			Hit(30);
+			Assert.Equal(0.7f, rate, 3);
+			Hit(100);
+			Assert.Null(Player);
+			play.Do("wait 1");
+			Assert.True(play.Shown("Canvas/Result/UI/Lose"));
+			Assert.Equal(1, BattleLog.Ranking);
+		}
+
+		[Fact]
+		public void Offline_TheClockCountsDown_HurryUp_SuddenDeath_ThenAwards()
+		{
+			using var play = Battle().Do("wait 65.5");
+			Assert.Equal("1:00", play.Text("Canvas/Time/Text"));
+			Assert.True(play.Shown("Canvas/Time/Hurryup/Text"));
+			Assert.Equal("Suddendeath", Host.Shell.Find<AudioSource>("SoundManager/Bgm").clip.name);
+			play.Do("wait 60");
+			Assert.Null(Player);
+			play.Do("tap", "wait 3");
+			Assert.Equal("Awards", Scene);
+			Assert.Equal(0, BattleLog.Kill);
+		}
+
+		[Fact]
+		public void FromTheLobby_TheMatchStartsAfterTheReadyTimeout_TheLastOneStandingWins()
+		{
+			using (new Play("Top")) { SaveManager.Instance.Game.PlayerName = "Alice"; SaveManager.Instance.Save(); }
+			using var play = new Play("Lobby", keepSave: true).Do("wait 2", "photon join Bob", "photon join Carol", "photon join Dave", "wait 3");
+			Assert.Equal("Battle", Scene);
+			Assert.Equal(4, BattleLog.PlayerNum);
+			play.Do("wait 12");
+			Assert.Equal("1:59", play.Text("Canvas/Time/Text"));
+			play.Do("photon leave Bob", "photon leave Carol");
+			Assert.False(play.Shown("Canvas/Result/UI/Win"));
+			play.Do("photon leave Dave");
+			Assert.True(play.Shown("Canvas/Result/UI/Win"));
+			Assert.Equal(1, BattleLog.Ranking);
+		}
+
+		[Fact]
+		public void DyingWithOthersStanding_RanksOneAfterThem()
+		{
+			using (new Play("Top")) { SaveManager.Instance.Game.PlayerName = "Alice"; SaveManager.Instance.Save(); }
+			using var play = new Play("Lobby", keepSave: true).Do("wait 2", "photon join Bob", "photon join Carol", "photon join Dave", "wait 16");
+			play.Do("photon leave Dave");
+			Hit(100);
+			Assert.True(play.Shown("Canvas/Result/UI/Lose"));
+			Assert.Equal(3, BattleLog.Ranking);
+		}
+	}
+}
