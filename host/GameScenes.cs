@@ -25,6 +25,7 @@ namespace Host
 			RegisterSettings();
 			RegisterItems();
 			RegisterResult();
+			RegisterTutorial();
 		}
 
 		static partial void RegisterSettings();

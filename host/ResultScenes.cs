@@ -66,6 +66,8 @@ namespace Host
 			var video = Button(canvas, "ButtonVideo", null, "Watch a video: coins x2");
 			video.gameObject.AddComponent<Animator>();
 			ShareButtons(canvas);
+			// Before Result, whose Start resets the battle log that Review's Start reads.
+			Node("Review").AddComponent<UnityGame.App.Presenter.Review>().Set("_DataSystem", Data<DataSystem>());
 			Node("Result").AddComponent<Result>().Set("_DataBattle", Data<DataBattle>()).Set("_DataLobby", Data<DataLobby>())
 				.Set("_BtnLobby", Button(canvas, "ButtonLobby", null, "Battle again")).Set("_BtnTop", Button(canvas, "ButtonTop", null, "Title"))
 				.Set("_BtnVideo", video).Set("_ListAnim", rows)

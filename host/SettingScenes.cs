@@ -16,12 +16,11 @@ namespace Host
 			Resources.RegisterPrefab("UI/MessagePopup", MessagePopupPrefab);
 		}
 
-		/// <summary>News, the interstitial count and the review prompt on the title.</summary>
+		/// <summary>News and the interstitial count on the title.</summary>
 		static partial void TopSettings(Transform canvas)
 		{
 			Node("Announcement").AddComponent<Announcement>();
 			Node("AdInterstitial").AddComponent<AdInterstitial>().Set("_DataSystem", Data<DataSystem>());
-			Node("Review").AddComponent<Review>().Set("_DataSystem", Data<DataSystem>());
 		}
 
 		/// <summary>A label whose text the table gives.</summary>

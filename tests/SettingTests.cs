@@ -141,26 +141,28 @@ namespace Tests
 			using (new Play("Setting", keepSave: true)) Assert.Equal(0, Save.Game.Ad.InterstitialCount);
 		}
 
-		/// <summary>The title after a match at the rank, with the saved battles and first places.</summary>
+		/// <summary>The result of a match at the rank, which makes the saved battles and first places these.</summary>
 		static Play AfterMatch(int rank, int battles, int firsts)
 		{
-			using (new Play("Setting")) { Save.Game.BattleLog.Count = battles; Save.Game.BattleLog.RankCount[0] = firsts; Save.Save(); }
+			using (new Play("Setting")) { Save.Game.BattleLog.Count = battles - 1; Save.Game.BattleLog.RankCount[0] = firsts - (rank == 1 ? 1 : 0); Save.Save(); }
 			UnityGame.App.Action.BattleLog.Ranking = rank;
-			return new Play("Top", keepSave: true);
+			return new Play("Result", keepSave: true);
 		}
+
+		static string Rectangle(Play play) => play.Log.FindLast(x => x.StartsWith("Ad: rectangle"));
 
 		[Fact]
 		public void Review_AfterAFirstPlace_YesThenRate_OpensTheReviewPage_AdHiddenMeanwhile()
 		{
 			using var play = AfterMatch(1, 1, 1);
 			Assert.Equal("Are you enjoying the game?", Text(Msg));
-			Assert.Contains("Ad: rectangle hidden", play.Log);
+			Assert.Equal("Ad: rectangle hidden", Rectangle(play));
 			play.Do("click " + Right);
 			Assert.Equal(("Would you rate it in the store?", "Later", "Rate"), (Text(Msg), Text(Left + "/Text"), Text(Right + "/Text")));
-			Assert.DoesNotContain("Ad: rectangle shown", play.Log);
+			Assert.Equal("Ad: rectangle hidden", Rectangle(play));
 			play.Do("click " + Right);
 			Assert.Contains(play.Log, x => x.StartsWith("OpenURL: https://apps.apple.com/app/"));
-			Assert.Contains("Ad: rectangle shown", play.Log);
+			Assert.Equal("Ad: rectangle shown", Rectangle(play));
 			Assert.Null(Text(Msg));
 		}
 
@@ -170,7 +172,7 @@ namespace Tests
 			using var play = AfterMatch(1, 1, 1).Do("click " + Left);
 			Assert.Equal(("Thanks! We will keep making it better.", "OK"), (Text(Msg), Text(Center + "/Text")));
 			play.Do("click " + Center);
-			Assert.Contains("Ad: rectangle shown", play.Log);
+			Assert.Equal("Ad: rectangle shown", Rectangle(play));
 		}
 
 		[Fact]
