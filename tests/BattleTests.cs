@@ -42,6 +42,31 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheBattleShows_Facing_HitEffect_VitalityBar_Hud_CliffSprites_AndTheDesignsMusic()
+		{
+			UnityGame.App.Network.Config.Reset();
+			UnityGame.App.Network.Config.DesignId = 1;
+			using var play = new Play("Battle").Do("wait 5", "drag 0 50", "wait 1");
+			Assert.Equal(0, Player.GetComponent<UnityGame.App.Provider>().StreamAvatarDirection.Value);
+			Hit(30);
+			Assert.Equal("PlayerHit(Clone)", Object.FindObjectsOfType<Transform>().First(x => x.name.StartsWith("PlayerHit")).name);
+			Assert.Equal(70, Host.Shell.Find<RectTransform>("Info/Frame/Gauge").sizeDelta.x, 3);
+			Assert.Equal("1/3", play.Text("Canvas/Hud/AttackUp/Text"));
+			Assert.All(Object.FindObjectsOfType<UnityGame.App.Action.Presenter.Cliff>(), x => Assert.NotNull(x.GetComponent<SpriteRenderer>().sprite));
+			Assert.Equal("Battle2", Host.Shell.Find<AudioSource>("SoundManager/Bgm").clip.name);
+		}
+
+		[Fact]
+		public void LongTap_FiresAgainAndAgain_NoFasterThanTheInterval()
+		{
+			using var play = Battle().Do("wait 5", "drag 0 50", "wait 1", "press", "wait 0.6");
+			int shells = 0;
+			Player.GetComponent<UnityGame.App.Action.Player.IShooter>().OnShot().Subscribe(_ => shells++);
+			play.Do("wait 2", "release");
+			Assert.InRange(shells, 3, 5);
+		}
+
+		[Fact]
 		public void Shells_LowerTheVitality_AtZeroThePlayerIsGone_AndLoses()
 		{
 			using var play = Battle().Do("wait 5");
@@ -58,17 +83,25 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Offline_TheClockCountsDown_HurryUp_SuddenDeath_ThenAwards()
+		public void Offline_TheClockCountsDown_HurryUp_SuddenDeath_ThenAwards_AndTheMapChoiceIsKept()
 		{
-			using var play = Battle().Do("wait 65.5");
-			Assert.Equal("1:00", play.Text("Canvas/Time/Text"));
-			Assert.True(play.Shown("Canvas/Time/Hurryup/Text"));
-			Assert.Equal("Suddendeath", Host.Shell.Find<AudioSource>("SoundManager/Bgm").clip.name);
-			play.Do("wait 60");
-			Assert.Null(Player);
-			play.Do("tap", "wait 3");
-			Assert.Equal("Awards", Scene);
-			Assert.Equal(0, BattleLog.Kill);
+			using (var play = Battle().Do("click Canvas/MiniMap/ButtonMap", "wait 65.3"))
+			{
+				Assert.Equal("1:00", play.Text("Canvas/Time/Text"));
+				Assert.True(play.Shown("Canvas/Time/Hurryup/Text"));
+				Assert.Equal("Suddendeath", Host.Shell.Find<AudioSource>("SoundManager/Bgm").clip.name);
+				play.Do("wait 60");
+				Assert.Null(Player);
+				play.Do("tap", "wait 3");
+				Assert.Equal("Awards", Scene);
+				Assert.Equal(0, BattleLog.Kill);
+				play.Do("tap", "wait 2");
+			}
+			using (new Play("Battle", keepSave: true).Do("wait 1"))
+			{
+				Assert.Null(Host.Shell.Find<UnityEngine.UI.Button>("MiniMap/ButtonMap"));
+				Assert.NotNull(Host.Shell.Find<UnityEngine.UI.Button>("MiniMap/ButtonClose"));
+			}
 		}
 
 		[Fact]
