@@ -120,15 +120,31 @@ namespace Tests
 			Assert.Equal(1, BattleLog.Ranking);
 		}
 
+		/// <summary>A match from the lobby with three remote players, started.</summary>
+		static Play Online()
+		{
+			using (new Play("Top")) { SaveManager.Instance.Game.PlayerName = "Alice"; SaveManager.Instance.Save(); }
+			return new Play("Lobby", keepSave: true).Do("wait 2", "photon join Bob", "photon join Carol", "photon join Dave", "wait 16");
+		}
+
 		[Fact]
 		public void DyingWithOthersStanding_RanksOneAfterThem()
 		{
-			using (new Play("Top")) { SaveManager.Instance.Game.PlayerName = "Alice"; SaveManager.Instance.Save(); }
-			using var play = new Play("Lobby", keepSave: true).Do("wait 2", "photon join Bob", "photon join Carol", "photon join Dave", "wait 16");
-			play.Do("photon leave Dave");
+			using var play = Online().Do("photon leave Dave");
 			Hit(100);
 			Assert.True(play.Shown("Canvas/Result/UI/Lose"));
 			Assert.Equal(3, BattleLog.Ranking);
+		}
+
+		[Fact]
+		public void DisconnectedBeforeTheEnd_ShowsError2_ThenTheTitle()
+		{
+			using var play = Online();
+			PhotonNetwork.Disconnect();
+			play.Do("wait 1");
+			Assert.Equal("The connection was lost.", play.Text("MessagePopup/UI/Text"));
+			play.Do("click MessagePopup/UI/ButtonCenter", "wait 2");
+			Assert.Equal("Top", Scene);
 		}
 	}
 }
