@@ -120,6 +120,7 @@ namespace UnityGame.App.Scene
 
             var message = _MessageWindow[posIndex];
 
+            _MessageWindow[posIndex].SetActive(true);
             var anim = message.GetComponentInChildren<TypefaceAnimator>();
             var text = message.GetComponentInChildren<Text>();
             var cg   = message.GetComponentInChildren<CanvasGroup>();
@@ -136,8 +137,6 @@ namespace UnityGame.App.Scene
                 anim.duration = text.text.Length / 10.0f;
                 anim.Play();
             });
-
-            _MessageWindow[posIndex].SetActive(true);
 
             bool isLoop = true;
 
