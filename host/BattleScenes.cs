@@ -75,9 +75,12 @@ namespace Host
 				.Set("_Win", Panel("Win", "You win!")).Set("_Lose", Panel("Lose", "You lose..."));
 		}
 
-		static GameObject PlayerPrefab()
+		static GameObject PlayerPrefab() => Player(null, false);
+
+		/// <summary>The player; the tutorial's has no countdown to play by and no vitality bar, and shoots as the tutorial allows.</summary>
+		internal static GameObject Player(Transform parent, bool tutorial)
 		{
-			var root = Node("Player");
+			var root = Node("Player", parent);
 			root.AddComponent<PhotonView>();
 			root.AddComponent<RPCReceiver>();
 			root.AddComponent<Rigidbody>().isKinematic = true;
@@ -85,15 +88,16 @@ namespace Host
 			root.AddComponent<Provider>().Set("_DataAvatar", Data<DataAvatar>()).Set("_Avatar", Node("Avatar", root.transform).transform).Set("_Scaling", 0.5f);
 			root.AddComponent<UnityGame.App.Action.Player.Ability>().Set("_DataAbility", Data<DataAbility>());
 			root.AddComponent<TouchInput>();
-			root.AddComponent<PlayState>();
+			if (!tutorial) root.AddComponent<PlayState>();
 			root.AddComponent<Life>();
 			root.AddComponent<Mover>();
 			root.AddComponent<UnityGame.App.Action.Player.Animator>();
 			root.AddComponent<Effector>().Set("_EffectStar", Node("Star")).Set("_EffectSkull", Node("Skull"))
 				.Set("_EffectGlide", new[] { "Up", "Down", "Right", "Left" }.Select(x => Node("Glide" + x)).ToList());
-			root.AddComponent<Shooter>();
+			if (tutorial) root.AddComponent<ShooterTutorial>().Set("_DataAbility", Data<DataAbility>());
+			else root.AddComponent<Shooter>();
 			root.AddComponent<Warper>();
-			root.AddComponent<Vitality>().Set("_PlayerInfo", Resources.Load<GameObject>("PlayerInfo"));
+			if (!tutorial) root.AddComponent<Vitality>().Set("_PlayerInfo", Resources.Load<GameObject>("PlayerInfo"));
 			return root;
 		}
 

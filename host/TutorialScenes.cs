@@ -43,7 +43,7 @@ namespace Host
 			var tutorial = Node("Tutorial").AddComponent<UnityGame.App.Scene.Tutorial>()
 				.Set("_AnimatorCursor", cursor.AddComponent<UnityEngine.Animator>())
 				.Set("_MessageWindow", new[] { MessageWindow(canvas, "MessageWindow0"), MessageWindow(canvas, "MessageWindow1") });
-			TutorialPlayer(tutorial.transform).transform.localPosition = TutorialStart;
+			Player(tutorial.transform, true).transform.localPosition = TutorialStart;
 			for (int i = 0; i < TutorialPoints.Length; i++)
 			{
 				var point = Node((i + 1).ToString(), tutorial.transform);
@@ -73,28 +73,6 @@ namespace Host
 			window.AddComponent<CanvasGroup>().alpha = 0;
 			Label(window.transform, "Text").gameObject.AddComponent<TypefaceAnimator>();
 			return window;
-		}
-
-		/// <summary>The battle's player without the countdown's PlayState and the HP bar, shooting with ShooterTutorial.</summary>
-		static GameObject TutorialPlayer(Transform parent)
-		{
-			var root = Node("Player", parent);
-			root.tag = "Player1";
-			root.AddComponent<PhotonView>();
-			root.AddComponent<RPCReceiver>();
-			root.AddComponent<Rigidbody>().isKinematic = true;
-			root.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1, 0.6f);
-			root.AddComponent<Provider>().Set("_DataAvatar", Data<DataAvatar>()).Set("_Avatar", Node("Avatar", root.transform).transform).Set("_Scaling", 0.5f);
-			root.AddComponent<UnityGame.App.Action.Player.Ability>().Set("_DataAbility", Data<DataAbility>());
-			root.AddComponent<TouchInput>();
-			root.AddComponent<Life>();
-			root.AddComponent<Mover>();
-			root.AddComponent<UnityGame.App.Action.Player.Animator>();
-			root.AddComponent<Effector>().Set("_EffectStar", Node("Star")).Set("_EffectSkull", Node("Skull"))
-				.Set("_EffectGlide", new[] { "Up", "Down", "Right", "Left" }.Select(x => Node("Glide" + x)).ToList());
-			root.AddComponent<ShooterTutorial>().Set("_DataAbility", Data<DataAbility>());
-			root.AddComponent<Warper>();
-			return root;
 		}
 
 		/// <summary>The preview: the avatar in the canvas, and an actor facing each way with its muzzle-flash effect.</summary>
