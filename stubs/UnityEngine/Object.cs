@@ -71,7 +71,7 @@ namespace UnityEngine
 		static bool IsEvent(Type t) => t != null && (t == typeof(Events.UnityEvent) || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Events.UnityEvent<>) || IsEvent(t.BaseType));
 
 		internal static bool IsSerialized(FieldInfo f) =>
-			!f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+			!f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
 
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
