@@ -42,6 +42,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AWarp_TakesThePlayerToItsPair_AndOutToTheOpenSide()
+		{
+			using var play = Battle().Do("wait 5", "drag 0 50", "wait 1", "drag 50 0", "wait 1", "drag 0 50", "wait 1");
+			Assert.True(Player.position == new Vector3(6.5f, 0, 6.5f));
+			Assert.Equal(0, Player.GetComponent<UnityGame.App.Provider>().StreamAvatarDirection.Value);
+		}
+
+		[Fact]
 		public void TheBattleShows_Facing_HitEffect_VitalityBar_Hud_CliffSprites_AndTheDesignsMusic()
 		{
 			UnityGame.App.Network.Config.Reset();

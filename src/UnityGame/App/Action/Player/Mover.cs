@@ -9,7 +9,8 @@ namespace UnityGame.App.Action.Player
 	/// <summary>
 	/// Moves the player cell by cell over the floor in the direction the pointer is dragged, while
 	/// it plays (in the tutorial: in the directions the tutorial allows); it stops before a cell
-	/// that can't be entered, and finishes its step on release.
+	/// that can't be entered, and finishes its step on release. Out of a warp it steps to the
+	/// heading the warp gives.
 	/// </summary>
 	public class Mover : NetworkAction, IMover
 	{
@@ -56,7 +57,7 @@ namespace UnityGame.App.Action.Player
 			GetComponent<IChanger>()?.OnChanger().Subscribe(x =>
 			{
 				_Dir = x;
-				_Target = null;
+				_Target = CanEnter(transform.position + x) ? transform.position + x : (Vector3?)null;
 			}).AddTo(this);
 			SerializeViewWrite().Subscribe(x => x.SendNext(transform.position));
 			SerializeViewRead().Subscribe(x => transform.position = (Vector3)x.ReceiveNext());
