@@ -58,7 +58,8 @@ namespace Host
 			var controller = Node("Controller").AddComponent<LobbyController>()
 				.Set("_BtnBack", Button(canvas, "ButtonBack", null, "Back")).Set("_DataStage", Data<DataStage>());
 			var lobby = Data<DataLobby>();
-			for (int i = 1; i <= UnityGame.App.Define.PlayerMax; i++)
+			// The first seat is never empty in a room: its player is the room's master.
+			for (int i = 2; i <= UnityGame.App.Define.PlayerMax; i++)
 			{
 				var seat = Node("Seat" + i).AddComponent<Loading>();
 				var bg = Node("Spinner", seat.transform).transform;

@@ -107,6 +107,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void LobbySeats_TheOwnNameAndStamp_SpinnersOnEmptySeats_ReplacedAsPlayersComeAndGo()
+		{
+			using var play = Start("Lobby").Do("wait 2", "click Canvas/Stamps/List/Item1", "wait 1");
+			Assert.Equal("Alice", play.Text("LobbyPlayerUI(Clone)/Name"));
+			Assert.Equal("Stamp/1", Host.Shell.Find<Image>("LobbyPlayerUI(Clone)/Stamp/Image").sprite.name);
+			bool Spins(int seat) => UnityEngine.GameObject.Find($"Seat{seat}").transform.GetChild(0).gameObject.activeSelf;
+			Assert.True(Spins(2) && Spins(3) && Spins(4));
+			play.Do("photon join Bob");
+			Assert.True(!Spins(2) && Spins(3));
+			Assert.Contains("Bob is joined.", play.Log);
+			play.Do("photon leave Bob");
+			Assert.True(Spins(2));
+			Assert.Contains("Bob is left.", play.Log);
+		}
+
+		[Fact]
 		public void DropAfterJoining_ShowsError2_AndBackLeaves()
 		{
 			using var play = Start("Lobby").Do("wait 2");
