@@ -46,6 +46,20 @@ namespace Tests
 			Assert.Equal("42", play.Text("Canvas/Coin/Text"));
 		}
 
+		[Theory]
+		[InlineData(SystemLanguage.Japanese, "Logo_ja")]
+		[InlineData(SystemLanguage.ChineseSimplified, "Logo_cn")]
+		[InlineData(SystemLanguage.ChineseTraditional, "Logo_tw")]
+		public void ImageSetter_PicksTheImageOfTheLanguage(SystemLanguage language, string sprite)
+		{
+			Application.systemLanguage = language;
+			try
+			{
+				using (new Play("Top")) Assert.Equal(sprite, GameObject.Find("Canvas/Logo").GetComponent<Image>().sprite.name);
+			}
+			finally { Application.systemLanguage = SystemLanguage.English; }
+		}
+
 		[Fact]
 		public void BattleButton_PlaysDecide_AndTakesTheMatchingClassFromTheCoinTotal()
 		{
