@@ -7,12 +7,9 @@ using UniEx;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityGame.App;
-using UnityGame.App.Action;
 using UnityGame.App.Action.Object;
-using UnityGame.App.Action.Player;
 using UnityGame.Data;
 using UnityGame.Develop;
-using UnityGame.Touch;
 using SceneManager = UnityEngine.SceneManagement.SceneManager;
 
 namespace Host

@@ -115,8 +115,7 @@ namespace Tests
 		[Fact]
 		public void FromTheLobby_TheMatchStartsAfterTheReadyTimeout_TheLastOneStandingWins()
 		{
-			using (new Play("Top")) { SaveManager.Instance.Game.PlayerName = "Alice"; SaveManager.Instance.Save(); }
-			using var play = new Play("Lobby", keepSave: true).Do("wait 2", "photon join Bob", "photon join Carol", "photon join Dave", "wait 3");
+			using var play = Joined();
 			Assert.Equal("Battle", Scene);
 			Assert.Equal(4, BattleLog.PlayerNum);
 			play.Do("wait 12");
@@ -128,12 +127,11 @@ namespace Tests
 			Assert.Equal(1, BattleLog.Ranking);
 		}
 
-		/// <summary>A match from the lobby with three remote players, started.</summary>
-		static Play Online()
-		{
-			using (new Play("Top")) { SaveManager.Instance.Game.PlayerName = "Alice"; SaveManager.Instance.Save(); }
-			return new Play("Lobby", keepSave: true).Do("wait 2", "photon join Bob", "photon join Carol", "photon join Dave", "wait 16");
-		}
+		/// <summary>The battle loaded from the lobby with three remote players.</summary>
+		static Play Joined() => Play.Named("Lobby").Do("wait 2", "photon join Bob", "photon join Carol", "photon join Dave", "wait 3");
+
+		/// <summary>That match, started.</summary>
+		static Play Online() => Joined().Do("wait 13");
 
 		[Fact]
 		public void DyingWithOthersStanding_RanksOneAfterThem()

@@ -16,9 +16,7 @@ namespace Tests
 		/// <summary>A saved name, then the scene in that matching class.</summary>
 		static Play Start(string scene, MatchingClass matchingClass = MatchingClass.Beginner, Action rooms = null)
 		{
-			using (new Play("Top")) { SaveManager.Instance.Game.PlayerName = "Alice"; SaveManager.Instance.Save(); }
-			Config.MatchingClass = matchingClass;
-			return new Play(scene, keepSave: true, rooms);
+			return Play.Named(scene, () => { Config.MatchingClass = matchingClass; rooms?.Invoke(); });
 		}
 
 		static void RankRoom(MatchingClass c, string master) => PhotonHost.CreateRoom(null,

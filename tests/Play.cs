@@ -27,6 +27,13 @@ namespace Tests
 			shell.Start(scene);
 		}
 
+		/// <summary>A save with a player name, then the scene.</summary>
+		public static Play Named(string scene, System.Action setup = null)
+		{
+			using (new Play("Top")) { UnityGame.App.Manager.SaveManager.Instance.Game.PlayerName = "Alice"; UnityGame.App.Manager.SaveManager.Instance.Save(); }
+			return new Play(scene, keepSave: true, setup);
+		}
+
 		void OnLog(string message, string stack, LogType type) => Log.Add(message);
 
 		public Play Do(params string[] commands)
