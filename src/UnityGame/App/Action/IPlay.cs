@@ -2,11 +2,11 @@ using System;
 
 namespace UnityGame.App.Action
 {
-	/// <summary>
-	/// Tells when play starts.
-	/// </summary>
-	public interface IPlay
-	{
-		IObservable<bool> OnPlay();
-	}
+    /// <summary>
+    /// Tells when play starts.
+    /// </summary>
+    public interface IPlay
+    {
+        IObservable<bool> OnPlay();
+    }
 }

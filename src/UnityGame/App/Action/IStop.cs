@@ -3,11 +3,11 @@ using UniRx;
 
 namespace UnityGame.App.Action
 {
-	/// <summary>
-	/// Tells when play stops.
-	/// </summary>
-	public interface IStop
-	{
-		IObservable<Unit> OnStop();
-	}
+    /// <summary>
+    /// Tells when play stops.
+    /// </summary>
+    public interface IStop
+    {
+        IObservable<Unit> OnStop();
+    }
 }

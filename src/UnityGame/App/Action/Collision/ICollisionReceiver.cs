@@ -1,10 +1,10 @@
 namespace UnityGame.App.Action.Collision
 {
-	/// <summary>
-	/// Something a shell can hit.
-	/// </summary>
-	public interface ICollisionReceiver
-	{
-		void OnHit(HitParam param);
-	}
+    /// <summary>
+    /// Something a shell can hit.
+    /// </summary>
+    public interface ICollisionReceiver
+    {
+        void OnHit(HitParam param);
+    }
 }

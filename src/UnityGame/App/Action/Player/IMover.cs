@@ -3,14 +3,14 @@ using UnityEngine;
 
 namespace UnityGame.App.Action.Player
 {
-	/// <summary>
-	/// Moves the player.
-	/// </summary>
-	public interface IMover
-	{
-		/// <summary>
-		/// The move vector.
-		/// </summary>
-		IObservable<Vector3> OnSpeed();
-	}
+    /// <summary>
+    /// Moves the player.
+    /// </summary>
+    public interface IMover
+    {
+        /// <summary>
+        /// The move vector.
+        /// </summary>
+        IObservable<Vector3> OnSpeed();
+    }
 }
