@@ -26,7 +26,6 @@ namespace UniRx
 	public class Subject<T> : IObservable<T>, IObserver<T>, IDisposable
 	{
 		readonly RxSubjects.Subject<T> inner = new RxSubjects.Subject<T>();
-		public bool HasObservers => inner.HasObservers;
 		public void OnNext(T value) => inner.OnNext(value);
 		public void OnError(Exception error) => inner.OnError(error);
 		public void OnCompleted() => inner.OnCompleted();

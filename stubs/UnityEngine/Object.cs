@@ -344,7 +344,6 @@ namespace UnityEngine
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(routine, this);
-		public void StopCoroutine(Coroutine routine) => EngineLoop.coroutines.Remove(routine);
 		public void StopAllCoroutines() => EngineLoop.coroutines.RemoveAll(x => x.owner == this);
 	}
 
@@ -362,7 +361,6 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -372,5 +370,5 @@ namespace UnityEngine
 		public RequireComponent(Type type) => this.type = type;
 	}
 	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-	public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } }
+	public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } }
 }

@@ -52,7 +52,6 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public void Play() => isPlaying = clip != null;
 		public void Stop() => isPlaying = false;
-		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public struct AnimatorStateInfo
@@ -75,8 +74,6 @@ namespace UnityEngine
 		public void SetTrigger(string name) => (state, since) = (name, Time.time);
 		public void SetInteger(int id, int value) => parameters[id] = value;
 		public void SetBool(int id, bool value) => parameters[id] = value;
-		public int GetInteger(int id) => parameters.TryGetValue(id, out var v) ? (int)v : 0;
-		public bool GetBool(int id) => parameters.TryGetValue(id, out var v) && (bool)v;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { name = state, normalizedTime = Time.time - since };
 	}
 

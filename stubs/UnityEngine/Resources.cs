@@ -117,7 +117,6 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
 		public static void RegisterScene(string name, Action build) => builders[name] = build;
-		public static bool IsRegistered(string name) => builders.ContainsKey(name);
 
 		public static Scene GetActiveScene() => new Scene { name = active };
 		public static Scene GetSceneByName(string name) => new Scene { name = name };

@@ -74,10 +74,7 @@ namespace UnityEngine
 		}
 
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public bool IsChildOf(Transform parent) => this == parent || (_parent != null && _parent.IsChildOf(parent));
 		public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-		public void Translate(Vector3 translation) => localPosition += translation;
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
 		internal virtual void CopyFrom(Transform t)

@@ -56,7 +56,6 @@ namespace UnityEngine
 	{
 		public float alpha { get; set; } = 1;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 }
 
@@ -93,7 +92,6 @@ namespace UnityEngine.UI
 		}
 
 		public bool interactable { get; set; } = true;
-		public bool IsInteractable() => interactable;
 	}
 
 	public class Button : Selectable

@@ -16,7 +16,7 @@ namespace UnityGame.Utility
 		/// </summary>
 		public static void ShareText(string text)
 		{
-			Application.OpenURL(ShareUrl + Uri.EscapeDataString(text ?? string.Empty));
+			Application.OpenURL(ShareUrl + Uri.EscapeDataString(text));
 		}
 
 		/// <summary>
@@ -33,7 +33,7 @@ namespace UnityGame.Utility
 		/// </summary>
 		public static void ShowReviewPage(string appStoreId)
 		{
-			Application.OpenURL(string.Format(ReviewUrl, Uri.EscapeDataString(appStoreId ?? string.Empty)));
+			Application.OpenURL(string.Format(ReviewUrl, Uri.EscapeDataString(appStoreId)));
 		}
 	}
 }
