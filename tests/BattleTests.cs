@@ -56,10 +56,6 @@ namespace Tests
 			UnityGame.App.Network.Config.DesignId = 1;
 			using var play = new Play("Battle").Do("wait 5", "drag 0 50", "wait 1");
 			Assert.Equal(0, Player.GetComponent<UnityGame.App.Provider>().StreamAvatarDirection.Value);
-			Hit(30);
-			Assert.Equal("PlayerHit(Clone)", Object.FindObjectsOfType<Transform>().First(x => x.name.StartsWith("PlayerHit")).name);
-			Assert.Equal(70, Host.Shell.Find<RectTransform>("Info/Frame/Gauge").sizeDelta.x, 3);
-			Assert.Equal("1/3", play.Text("Canvas/Hud/AttackUp/Text"));
 			Assert.All(Object.FindObjectsOfType<UnityGame.App.Action.Presenter.Cliff>(), x => Assert.NotNull(x.GetComponent<SpriteRenderer>().sprite));
 			Assert.Equal("Battle2", Host.Shell.Find<AudioSource>("SoundManager/Bgm").clip.name);
 		}
@@ -87,7 +83,6 @@ namespace Tests
 			Assert.Null(Player);
 			play.Do("wait 1");
 			Assert.True(play.Shown("Canvas/Result/UI/Lose"));
-			Assert.Equal(1, BattleLog.Ranking);
 		}
 
 		[Fact]

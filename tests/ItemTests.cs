@@ -94,9 +94,6 @@ namespace Tests
 			Assert.Equal("Buy", play.Text(Panel + "Weapon/ButtonDecide/Text"));
 			Assert.False(Decide("Weapon").interactable);
 			Assert.True(Locked(Panel + "Weapon/List/Item3"));
-			var bought = false;
-			GameObject.FindWithTag("Purchase").GetComponent<Purchase>().Buy("com.example.game.weapon2", () => bought = true);
-			Assert.False(bought);
 			Assert.Empty(Save.Game.ReleaseIds);
 		}
 

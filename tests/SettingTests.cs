@@ -56,11 +56,9 @@ namespace Tests
 		public void TutorialRow_FadesOut_ThenChangesToTheTutorialScene()
 		{
 			using var play = new Play("Setting").Do("click TabSetting/Button", "click Tutorial/Button");
-			Func<bool> asked = () => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Tutorial"
-				|| play.Log.Contains("Scene 'Tutorial' couldn't be loaded because it is not in the build settings");
-			Assert.False(asked());
+			Assert.Equal("Setting", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			play.Do("wait 1");
-			Assert.True(asked());
+			Assert.Equal("Tutorial", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		}
 
 		[Fact]

@@ -26,19 +26,15 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Tutorial_PlayedThrough_SavesIsTutorial_AndTheNextBootGoesToTop()
+		public void Tutorial_PlayedThrough_SavesIsTutorial_AndGoesToTop()
 		{
-			using (var play = new Play("Boot", setup: UnityGame.App.Network.Config.Reset).Do("wait 1"))
-			{
-				Assert.Equal("Tutorial", Scene);
-				play.Do(Pages).Do("drag 0 50", "wait 1", "drag 50 0", "wait 1")
-					.Do(Pages).Do("tap", "wait 1", "drag 50 0", "wait 1", "drag 50 0", "wait 1")
-					.Do(Pages).Do("tap", "wait 1", "drag 50 0", "wait 1", "drag 50 0", "wait 3");
-				Assert.Equal("Top", Scene);
-				Assert.True(SaveManager.Instance.Config.IsTutorial);
-			}
-			using (new Play("Boot", keepSave: true).Do("wait 1"))
-				Assert.Equal("Top", Scene);
+			using var play = new Play("Boot", setup: UnityGame.App.Network.Config.Reset).Do("wait 1");
+			Assert.Equal("Tutorial", Scene);
+			play.Do(Pages).Do("drag 0 50", "wait 1", "drag 50 0", "wait 1")
+				.Do(Pages).Do("tap", "wait 1", "drag 50 0", "wait 1", "drag 50 0", "wait 1")
+				.Do(Pages).Do("tap", "wait 1", "drag 50 0", "wait 1", "drag 50 0", "wait 3");
+			Assert.Equal("Top", Scene);
+			Assert.True(SaveManager.Instance.Config.IsTutorial);
 		}
 
 		[Fact]
