@@ -50,7 +50,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheBattleShows_Facing_HitEffect_VitalityBar_Hud_CliffSprites_AndTheDesignsMusic()
+		public void TheBattleShows_Facing_CliffSprites_AndTheDesignsMusic()
 		{
 			UnityGame.App.Network.Config.Reset();
 			UnityGame.App.Network.Config.DesignId = 1;
