@@ -37,8 +37,8 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		public Rect rect { get; private set; } = new Rect(0, 0, 100, 100);
-		public Texture texture { get; } = new Texture();
-		public static Sprite Create(string name) => new Sprite { name = name };
+		public Texture2D texture { get; private set; } = new Texture2D(100, 100);
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
 	}
 
 	public sealed class Font : Object { }
