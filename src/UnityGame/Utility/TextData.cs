@@ -1,5 +1,6 @@
+using System;
 using System.Collections.Generic;
-using System.Text.Json;
+using System.Linq;
 using UnityEngine;
 
 namespace UnityGame.Utility
@@ -10,6 +11,19 @@ namespace UnityGame.Utility
 	/// </summary>
 	public static class TextData
 	{
+		[Serializable]
+		class Entry
+		{
+			public string Key;
+			public string Text;
+		}
+
+		[Serializable]
+		class Table
+		{
+			public Entry[] Texts;
+		}
+
 		const string Path = "Text/TextData";
 
 		static Dictionary<string, string> _Table;
@@ -24,30 +38,11 @@ namespace UnityGame.Utility
 		/// </summary>
 		public static string Get(string key)
 		{
-			if (key == null) { return string.Empty; }
-			return Table.TryGetValue(key, out var text) ? text : string.Empty;
-		}
-
-		static Dictionary<string, string> Table => _Table ?? (_Table = Load());
-
-		static Dictionary<string, string> Load()
-		{
-			var asset = Resources.Load<TextAsset>(Path);
-			if (asset == null)
+			if (_Table == null)
 			{
-				Debug.LogError($"TextData: {Path} not found.");
-				return new Dictionary<string, string>();
+				_Table = JsonUtility.FromJson<Table>(Resources.Load<TextAsset>(Path).text).Texts.ToDictionary(x => x.Key, x => x.Text);
 			}
-
-			try
-			{
-				return JsonSerializer.Deserialize<Dictionary<string, string>>(asset.text) ?? new Dictionary<string, string>();
-			}
-			catch (JsonException e)
-			{
-				Debug.LogError($"TextData: {e.Message}");
-				return new Dictionary<string, string>();
-			}
+			return _Table.TryGetValue(key, out var text) ? text : string.Empty;
 		}
 	}
 }
