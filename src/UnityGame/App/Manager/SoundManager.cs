@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,12 +34,24 @@ namespace UnityGame.App.Manager
 		}
 
 		/// <summary>
-		/// Plays a track in a loop; None stops the music.
+		/// Plays a track in a loop, fading it in over fadeSec; None stops the music.
 		/// </summary>
 		public void PlayBgm(Bgm bgm, float fadeSec = 0)
 		{
 			_Bgm.clip = _Clips.Find(x => x.name == bgm.ToString());
 			if (bgm == Bgm.None) _Bgm.Stop(); else _Bgm.Play();
+			StopAllCoroutines();
+			StartCoroutine(FadeIn(fadeSec));
+		}
+
+		IEnumerator FadeIn(float fadeSec)
+		{
+			for (float t = 0; t < fadeSec; t += Time.deltaTime)
+			{
+				_Bgm.volume = t / fadeSec;
+				yield return null;
+			}
+			_Bgm.volume = 1;
 		}
 
 		public void PlaySe(Se se)
