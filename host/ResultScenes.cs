@@ -82,6 +82,7 @@ namespace Host
 			var tweet = Button(root, "ButtonTweet", null, "Tweet");
 			var share = tweet.gameObject.AddComponent<Share>().Set("_TextId", "Share1").Set("_SpriteShare", Sprite("ShareImage"))
 				.Set("_ImageSS", Node("ImageSS", root, typeof(RectTransform)).AddComponent<Image>());
+			Button(root, "ButtonTweetTextOnly", share.OnTwitterTextOnly, "Tweet text only");
 			Button(root, "ButtonTweetImage", share.OnTwitterTextAndImage, "Tweet with image");
 			Button(root, "ButtonTweetSS", share.OnTwitterTextAndSS, "Tweet with screenshot");
 			Button(root, "ButtonSavePicture", share.OnSavePicture, "Save picture");

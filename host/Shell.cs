@@ -82,10 +82,10 @@ namespace Host
 			Input.mousePosition = start;
 		}
 
-		/// <summary>The scene and every shown text, button and input field, by path.</summary>
+		/// <summary>The loaded scenes and every shown text, button and input field, by path.</summary>
 		public static void Show()
 		{
-			Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
+			Console.WriteLine("scene " + string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name)));
 			foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Show(root.transform, root.name);
 		}
 

@@ -121,6 +121,8 @@ namespace UnityEngine.SceneManagement
 
 		public static Scene GetActiveScene() => new Scene { name = active };
 		public static Scene GetSceneByName(string name) => new Scene { name = name };
+		public static int sceneCount => loaded.Count;
+		public static Scene GetSceneAt(int index) => new Scene { name = loaded[index] };
 
 		/// <summary>Loads at the end of the frame: in Single mode what is not DontDestroyOnLoad goes first; the new scene is built and woken.</summary>
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
