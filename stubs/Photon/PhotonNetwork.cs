@@ -245,7 +245,9 @@ public static class PhotonNetwork
 	}
 
 	/// <summary>Builds the prefab from Resources with its PhotonViews owned by this client (set before Awake), then sends it OnPhotonInstantiate.</summary>
-	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
+	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null) => Instantiate(player, prefabName, position, rotation, data);
+
+	internal static GameObject Instantiate(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation, object[] data)
 	{
 		if (!inRoom) { Debug.LogError($"Failed to Instantiate prefab: {prefabName}. Client should be in a room. Current state: {state}"); return null; }
 		var prefab = Resources.Load<GameObject>(prefabName);
@@ -253,17 +255,22 @@ public static class PhotonNetwork
 		var views = prefab.GetComponentsInChildren<PhotonView>(true);
 		if (views.Length == 0) { Debug.LogError($"Failed to Instantiate prefab: {prefabName}. It has no PhotonView."); return null; }
 		var saved = views.Select(v => (v.viewID, v.ownerId, v.instantiationData)).ToArray();
-		foreach (var v in views) (v.viewID, v.ownerId, v.instantiationData) = (player.ID * 1000 + (lastViewSub = lastViewSub % 999 + 1), player.ID, data);
+		foreach (var v in views) (v.viewID, v.ownerId, v.instantiationData) = (owner.ID * 1000 + (lastViewSub = lastViewSub % 999 + 1), owner.ID, data);
 		GameObject go;
 		try { go = Object.Instantiate(prefab, position, rotation); }
 		finally { for (int i = 0; i < views.Length; i++) (views[i].viewID, views[i].ownerId, views[i].instantiationData) = saved[i]; }
 		instantiated.Add(go);
-		var info = new PhotonMessageInfo(player, time, go.GetComponent<PhotonView>());
+		var info = new PhotonMessageInfo(owner, time, go.GetComponent<PhotonView>());
 		foreach (var mb in go.GetComponents<MonoBehaviour>()) if (mb) mb.Send("OnPhotonInstantiate", info);
 		return go;
 	}
 
 	public static void Destroy(GameObject targetGo) { instantiated.Remove(targetGo); Object.Destroy(targetGo); }
+
+	internal static void DestroyPlayerObjects(int playerId)
+	{
+		foreach (var go in instantiated.Where(x => x && x.GetComponent<PhotonView>().ownerId == playerId).ToList()) Destroy(go);
+	}
 
 	/// <summary>Loads the scene here; other clients (none) would follow with automaticallySyncScene.</summary>
 	public static void LoadLevel(string levelName) => UnityEngine.SceneManagement.SceneManager.LoadScene(levelName);
@@ -337,25 +344,29 @@ public static class PhotonNetwork
 	}
 }
 
-/// <summary>The host's side of the in-process server: remote players in the current room (they send nothing) and rooms of remote players.</summary>
+/// <summary>
+/// The host's side of the in-process server: remote players in the current room (they send nothing) and rooms of remote players;
+/// for tests, a remote player's objects as copies here, and what their owner sends them.
+/// </summary>
 public static class PhotonHost
 {
-	/// <summary>A remote player joins the current room (OnPhotonPlayerConnected); null when not in a room or the room is full.</summary>
+	/// <summary>A remote player joins the current room (OnPhotonPlayerConnected); null when not in a room or the room is closed or full.</summary>
 	public static PhotonPlayer AddRemotePlayer(string name)
 	{
 		var r = PhotonNetwork.room;
-		if (r == null || r.Full) { Debug.LogWarning($"AddRemotePlayer({name}): not in a room, or the room is full."); return null; }
+		if (r == null || !r.IsOpen || r.Full) { Debug.LogWarning($"AddRemotePlayer({name}): not in a room, or the room is closed or full."); return null; }
 		var p = r.Add(new PhotonPlayer(false, 0, name));
 		PhotonNetwork.Broadcast("OnPhotonPlayerConnected", p);
 		return p;
 	}
 
-	/// <summary>The first remote player of that name leaves (OnPhotonPlayerDisconnected, then OnMasterClientSwitched if it was master).</summary>
+	/// <summary>The first remote player of that name leaves: its copies go (autoCleanUpPlayerObjects), then OnPhotonPlayerDisconnected, then OnMasterClientSwitched if it was master.</summary>
 	public static bool RemoveRemotePlayer(string name)
 	{
 		var r = PhotonNetwork.room;
-		var p = r?.players.FirstOrDefault(x => !x.IsLocal && x.NickName == name);
+		var p = Remote(name);
 		if (p == null) return false;
+		if (PhotonNetwork.autoCleanUpPlayerObjects) PhotonNetwork.DestroyPlayerObjects(p.ID);
 		var switched = r.Remove(p);
 		PhotonNetwork.Broadcast("OnPhotonPlayerDisconnected", p);
 		if (switched) PhotonNetwork.Broadcast("OnMasterClientSwitched", PhotonNetwork.masterClient);
@@ -372,6 +383,22 @@ public static class PhotonHost
 	}
 
 	public static Room[] Rooms => PhotonNetwork.rooms.ToArray();
+
+	/// <summary>The copy here of an object the remote player of that name makes with PhotonNetwork.Instantiate on their client.</summary>
+	public static GameObject Instantiate(string owner, string prefabName, Vector3 position, Quaternion rotation) =>
+		PhotonNetwork.Instantiate(Remote(owner), prefabName, position, rotation, null);
+
+	/// <summary>One serialization the owner of the copy sends: its observed components read the values in order.</summary>
+	public static void Serialize(GameObject copy, params object[] data) => copy.GetComponent<PhotonView>().SerializeRead(data);
+
+	/// <summary>An RPC the owner of the copy sends to it.</summary>
+	public static void RPC(GameObject copy, string methodName, params object[] parameters)
+	{
+		var view = copy.GetComponent<PhotonView>();
+		view.Execute(methodName, parameters, view.owner);
+	}
+
+	static PhotonPlayer Remote(string name) => PhotonNetwork.room?.players.FirstOrDefault(x => !x.IsLocal && x.NickName == name);
 
 	/// <summary>Disconnected, no rooms, no pending answers; no callbacks.</summary>
 	public static void Reset() => PhotonNetwork.Reset();

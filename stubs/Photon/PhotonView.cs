@@ -60,12 +60,12 @@ public class PhotonView : MonoBehaviour
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
 		if (target == PhotonTargets.MasterClient ? PhotonNetwork.isMasterClient : target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered)
-			Execute(methodName, parameters ?? new object[0]);
+			Execute(methodName, parameters ?? new object[0], PhotonNetwork.player);
 	}
 
-	void Execute(string methodName, object[] args)
+	internal void Execute(string methodName, object[] args, PhotonPlayer sender)
 	{
-		var info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+		var info = new PhotonMessageInfo(sender, PhotonNetwork.time, this);
 		int calls = 0;
 		foreach (var mb in GetComponents<MonoBehaviour>())
 			foreach (var m in mb ? mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : new MethodInfo[0])
@@ -106,10 +106,14 @@ public class PhotonView : MonoBehaviour
 	}
 
 	/// <summary>One serialization tick on the owner: ObservedComponents, or else every IPunObservable on this object, write to one stream.</summary>
-	internal void SerializeWrite()
+	internal void SerializeWrite() => LastSerialized = Serialize(new PhotonStream(true, null), PhotonNetwork.player);
+
+	/// <summary>The owner's data reaching this copy: the same components read it in the same order.</summary>
+	internal void SerializeRead(object[] data) => Serialize(new PhotonStream(false, data), owner);
+
+	object[] Serialize(PhotonStream stream, PhotonPlayer sender)
 	{
-		var stream = new PhotonStream(true, null);
-		var info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+		var info = new PhotonMessageInfo(sender, PhotonNetwork.time, this);
 		var observed = ObservedComponents?.Where(x => x != null).ToList() ?? new List<Component>();
 		if (observed.Count == 0) observed = GetComponents<Component>().Where(x => x is IPunObservable).ToList();
 		foreach (var c in observed)
@@ -119,7 +123,7 @@ public class PhotonView : MonoBehaviour
 				else if (c is MonoBehaviour mb) mb.Send("OnPhotonSerializeView", stream, info);
 			}
 			catch (Exception e) { Debug.LogException(e); }
-		LastSerialized = stream.ToArray();
+		return stream.ToArray();
 	}
 }
 
