@@ -61,7 +61,7 @@ namespace Host
 
 		static GameObject ShellPrefab()
 		{
-			var shell = Node("Shell", null, typeof(PhotonView), typeof(UnityGame.App.Action.Shell.Shell), typeof(Rigidbody));
+			var shell = Node("Shell", null, typeof(PhotonView), typeof(UnityGame.App.Action.RPCReceiver), typeof(UnityGame.App.Action.Shell.Shell), typeof(Rigidbody));
 			var sphere = shell.AddComponent<SphereCollider>();
 			sphere.radius = 0.15f;
 			sphere.isTrigger = true;

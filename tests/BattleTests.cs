@@ -152,5 +152,34 @@ namespace Tests
 			play.Do("click MessagePopup/UI/ButtonCenter", "wait 2");
 			Assert.Equal("Top", Scene);
 		}
+
+		[Fact]
+		public void Online_OthersCopiesFollowTheirOwners_TheirShellsHit_AKillCounts_AndALeaveMovesNoSlot()
+		{
+			using var play = Online();
+			float rate = 0;
+			Player.GetComponent<IVitality>().OnChangeRate().Subscribe(x => rate = x);
+			GameObject Copy(string owner, Vector3 pos)
+			{
+				var copy = PhotonHost.Instantiate(owner, "Player", Vector3.zero, Quaternion.identity);
+				PhotonHost.Serialize(copy, 2, 3, 1, 100, pos, Vector3.back);
+				return copy;
+			}
+			var bob = Copy("Bob", new Vector3(6.5f, 0, 7.5f));
+			Copy("Carol", new Vector3(7.5f, 0, 1.5f));
+			var dave = Copy("Dave", new Vector3(1.5f, 0, 2.5f));
+			Assert.True(bob.transform.position == new Vector3(6.5f, 0, 7.5f));
+			var shell = PhotonHost.Instantiate("Bob", "Shell", Player.position + new Vector3(0, 0.3f, -0.3f), Quaternion.identity);
+			PhotonHost.RPC(shell, nameof(RPCReceiver.OnReceiveRPC), nameof(Shell), Vector3.forward, 2, 1f, 30);
+			play.Do("wait 0.3");
+			Assert.Equal(0.7f, rate, 3);
+			Assert.Equal(2, bob.GetComponent<UnityGame.App.Provider>().Avatar.BodyData.No);
+			play.Do("tap");
+			PhotonHost.Serialize(dave, 2, 3, 1, 0, dave.transform.position, Vector3.back);
+			play.Do("wait 0.2");
+			Assert.Equal(1, BattleLog.Kill);
+			play.Do("photon leave Bob");
+			Assert.False(play.Shown("Canvas/Result/UI/Win"));
+		}
 	}
 }

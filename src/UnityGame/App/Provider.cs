@@ -7,9 +7,10 @@ using UnityGame.Utility;
 namespace UnityGame.App
 {
 	/// <summary>
-	/// The player's shared state: its avatar, facing, turn and death. Tags the player by its slot.
+	/// The player's shared state: its avatar, facing, turn and death. Tags the player by its slot;
+	/// the owner sends its avatar to its copies.
 	/// </summary>
-	public class Provider : MonoBehaviour
+	public class Provider : Action.NetworkAction
 	{
 		static readonly Vector3[] Directions = { Vector3.forward, Vector3.back, Vector3.right, Vector3.left };
 
@@ -41,14 +42,20 @@ namespace UnityGame.App
 
 		public IObservable<Unit> StreamDead => GetComponent<Action.IVitality>().OnChangeRate().Where(x => x <= 0).First().Select(_ => Unit.Default);
 
-		void Awake()
+		protected override void Awake()
 		{
+			base.Awake();
 			var view = GetComponent<PhotonView>();
 			tag = "Player" + (PhotonNetwork.inRoom && view ? view.ownerId.OwnerID() : PhotonUtility.MyID);
 			if (!_DataAvatar) return;
 			Avatar = new Presenter.Avatar(_DataAvatar, _Avatar, _Scaling);
-			var mine = !view || view.isMine;
-			Avatar.Load(mine && Manager.SaveManager.Instance ? Manager.SaveManager.Instance.Game.Avatar : new AvatarData { Ids = new[] { 1, 1, 0 } });
+			var avatar = Manager.SaveManager.Instance ? Manager.SaveManager.Instance.Game.Avatar : new AvatarData { Ids = new[] { 1, 1, 0 } };
+			if (IsMine) Avatar.Load(avatar);
+			SerializeViewWrite().Subscribe(x =>
+			{
+				foreach (var id in avatar.Ids) x.SendNext(id);
+			});
+			SerializeViewRead().Subscribe(x => Avatar.Load(new AvatarData { Ids = new[] { (int)x.ReceiveNext(), (int)x.ReceiveNext(), (int)x.ReceiveNext() } }));
 		}
 	}
 }

@@ -36,6 +36,7 @@ namespace UnityGame.App.Network
         void Start()
         {
             var players = PhotonNetwork.playerList.Select(x => x.ID).ToList();
+            var slots = players.ToDictionary(x => x, x => x.OwnerID());
             BattleLog.PlayerNum = players.Count;
             var seen = new Dictionary<int, Life>();
             var decided = false;
@@ -59,7 +60,7 @@ namespace UnityGame.App.Network
             {
                 foreach (var id in players.ToList())
                 {
-                    var obj = GameObject.FindGameObjectWithTag("Player" + id.OwnerID());
+                    var obj = GameObject.FindGameObjectWithTag("Player" + slots[id]);
                     if (obj) seen[id] = obj.GetComponent<Life>();
                     else if (seen.ContainsKey(id)) dead(id);
                 }

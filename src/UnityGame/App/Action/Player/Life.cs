@@ -34,13 +34,13 @@ namespace UnityGame.App.Action.Player
         {
             base.Awake();
             _Value = _Max;
+            SerializeViewWrite().Subscribe(x => x.SendNext(_Value));
+            SerializeViewRead().Subscribe(x => Set((int)x.ReceiveNext()));
         }
 
         void Start()
         {
             _Stage = GameObject.FindWithTag("Stage")?.GetComponent<Stage>();
-            SerializeViewWrite().Subscribe(x => x.SendNext(_Value));
-            SerializeViewRead().Subscribe(x => Set((int)x.ReceiveNext()));
         }
 
         void Update()
@@ -50,8 +50,8 @@ namespace UnityGame.App.Action.Player
 
         void ICollisionReceiver.OnHit(HitParam param)
         {
-            if (!IsMine) return;
             LastAttacker = param.ID;
+            if (!IsMine) return;
             Set(_Value - param.Damage);
         }
 

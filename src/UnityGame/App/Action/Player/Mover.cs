@@ -38,6 +38,16 @@ namespace UnityGame.App.Action.Player
 
         public IObservable<Vector3> OnSpeed() => _StreamSpeed;
 
+        /// <summary>
+        /// Copies stay disabled, so they take the owner's position from here.
+        /// </summary>
+        protected override void Awake()
+        {
+            base.Awake();
+            SerializeViewWrite().Subscribe(x => x.SendNext(transform.position));
+            SerializeViewRead().Subscribe(x => transform.position = (Vector3)x.ReceiveNext());
+        }
+
         void Start()
         {
             _Stage = GameObject.FindWithTag("Stage")?.GetComponent<Stage>();
@@ -59,8 +69,6 @@ namespace UnityGame.App.Action.Player
                 _Dir = x;
                 _Target = CanEnter(transform.position + x) ? transform.position + x : (Vector3?)null;
             }).AddTo(this);
-            SerializeViewWrite().Subscribe(x => x.SendNext(transform.position));
-            SerializeViewRead().Subscribe(x => transform.position = (Vector3)x.ReceiveNext());
         }
 
         void Update()

@@ -1,12 +1,14 @@
+using UniRx;
 using UnityEngine;
 using UnityGame.App.Action.Collision;
 
 namespace UnityGame.App.Action.Shell
 {
     /// <summary>
-    /// A shot: flies straight for its life and hits what it meets, but not its shooter.
+    /// A shot: flies straight for its life and hits what it meets, but not its shooter. Its copies
+    /// get its param from it.
     /// </summary>
-    public class Shell : MonoBehaviour
+    public class Shell : NetworkAction
     {
         /// <summary>
         /// What the shooter gives the shell.
@@ -33,15 +35,31 @@ namespace UnityGame.App.Action.Shell
         public void SetParam(Param p)
         {
             _Param = p;
+            RPC(PhotonTargets.Others, p.Dir, p.ID, p.Life, p.Damage);
+        }
+
+        /// <summary>
+        /// Gone here, and on the other clients when it is this client's.
+        /// </summary>
+        void Spend()
+        {
+            if (PhotonNetwork.inRoom && IsMine) PhotonNetwork.Destroy(gameObject);
+            else Destroy(gameObject);
         }
 
         #region MonoBehaviour Event
+        protected override void Awake()
+        {
+            base.Awake();
+            ReceiveRPCAsObservable().Subscribe(x => _Param = new Param { Dir = (Vector3)x[0], ID = (int)x[1], Life = (float)x[2], Damage = (int)x[3] });
+        }
+
         private void Update()
         {
             if (_Param == null) return;
             transform.position += _Param.Dir * _Speed * Time.deltaTime;
             _Time += Time.deltaTime;
-            if (_Time >= _Param.Life) Destroy(gameObject);
+            if (_Time >= _Param.Life) Spend();
         }
 
         private void OnTriggerEnter(Collider other)
@@ -60,7 +78,7 @@ namespace UnityGame.App.Action.Shell
 
             // Spent: later overlaps in this frame do nothing.
             _Param = null;
-            Destroy(gameObject);
+            Spend();
         }
         #endregion
     }
