@@ -20,9 +20,7 @@ public class PhotonPlayer
 	public int ID { get; internal set; }
 	public string NickName { get; set; }
 	public bool IsLocal { get; }
-	public bool IsMasterClient => PhotonNetwork.masterClient == this;
 
-	public static PhotonPlayer Find(int id) => PhotonNetwork.playerList.FirstOrDefault(x => x.ID == id);
 	public override string ToString() => $"#{ID:00} '{NickName}'";
 }
 
@@ -121,7 +119,7 @@ public static class PhotonNetwork
 	enum State { Disconnected, Connecting, Master, Lobby, Room }
 
 	static State state;
-	static bool joining, offline;
+	static bool joining;
 	static int session, lastViewSub;
 	static float nextSerialize;
 	static readonly List<(int At, int Session, Action Run)> later = new List<(int, int, Action)>();
@@ -144,18 +142,6 @@ public static class PhotonNetwork
 	public static float BackgroundTimeout { get; set; } = 60;
 	public static int sendRateOnSerialize { get; set; } = 10;
 	public static double time => Time.time;
-
-	/// <summary>True: connected to the master at once, rooms still in this process. False: disconnects.</summary>
-	public static bool offlineMode
-	{
-		get => offline;
-		set
-		{
-			if (!value) Disconnect();
-			else if (state != State.Disconnected) Debug.LogError("Can't start offline mode while connected.");
-			else { offline = true; state = State.Master; Broadcast("OnConnectedToMaster"); }
-		}
-	}
 
 	/// <summary>Connects on the next frame, joins the lobby on the one after (autoJoinLobby);
 	/// PHOTON_FAIL_CONNECT set (optionally to a DisconnectCause name) makes it fail instead.</summary>
@@ -210,35 +196,12 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	public static bool JoinRoom(string roomName)
-	{
-		if (!Ready(nameof(JoinRoom))) return false;
-		Later(() =>
-		{
-			var r = rooms.FirstOrDefault(x => x.Name == roomName);
-			if (r == null) Fail("OnPhotonJoinRoomFailed", 32758, "Game does not exist");
-			else if (!r.IsOpen) Fail("OnPhotonJoinRoomFailed", 32764, "Game closed");
-			else if (r.Full) Fail("OnPhotonJoinRoomFailed", 32765, "Game full");
-			else Join(r, false);
-		});
-		return true;
-	}
-
-	/// <summary>OnLeftRoom now; back on the master (and lobby) on later frames.</summary>
-	public static bool LeaveRoom()
-	{
-		if (!inRoom) { Debug.LogWarning("PhotonNetwork.LeaveRoom() failed: not in a room."); return false; }
-		Leave(State.Connecting);
-		Later(ToMaster);
-		return true;
-	}
-
 	/// <summary>Leaves the room (OnLeftRoom) and sends OnDisconnectedFromPhoton, both at once; pending requests are dropped.</summary>
 	public static void Disconnect()
 	{
 		if (state == State.Disconnected) return;
 		session++;
-		joining = offline = false;
+		joining = false;
 		if (inRoom) Leave(State.Disconnected);
 		state = State.Disconnected;
 		Broadcast("OnDisconnectedFromPhoton");
@@ -339,7 +302,7 @@ public static class PhotonNetwork
 
 	internal static void Reset()
 	{
-		(session, room, player.ID, state, joining, offline) = (session + 1, null, -1, State.Disconnected, false, false);
+		(session, room, player.ID, state, joining) = (session + 1, null, -1, State.Disconnected, false);
 		later.Clear(); rooms.Clear(); instantiated.Clear();
 	}
 }
@@ -381,8 +344,6 @@ public static class PhotonHost
 		PhotonNetwork.rooms.Add(r);
 		return r;
 	}
-
-	public static Room[] Rooms => PhotonNetwork.rooms.ToArray();
 
 	/// <summary>The copy here of an object the remote player of that name makes with PhotonNetwork.Instantiate on their client.</summary>
 	public static GameObject Instantiate(string owner, string prefabName, Vector3 position, Quaternion rotation) =>

@@ -29,12 +29,9 @@ public class PhotonStream
 
 	public bool isWriting { get; }
 	public bool isReading => !isWriting;
-	public int Count => data.Count;
 
 	public void SendNext(object obj) { if (isWriting) data.Add(obj); else Debug.LogError("Error: you cannot write/send to a stream that is in reading mode"); }
 	public object ReceiveNext() => isReading && read < data.Count ? data[read++] : null;
-
-	public object[] ToArray() => data.ToArray();
 }
 
 public class PhotonView : MonoBehaviour
@@ -43,18 +40,11 @@ public class PhotonView : MonoBehaviour
 	public int viewID;
 	public int ownerId;
 	public object[] instantiationData;
-	public List<Component> ObservedComponents = new List<Component>();
-
-	/// <summary>The last data this client wrote for the view (null before the first write).</summary>
-	public object[] LastSerialized { get; private set; }
 
 	public bool isSceneView => ownerId == 0;
-	public PhotonPlayer owner => PhotonPlayer.Find(ownerId);
+	internal PhotonPlayer owner => PhotonNetwork.playerList.FirstOrDefault(x => x.ID == ownerId);
 	/// <summary>Owned by this client, a scene view while this client is master, or anything outside a room.</summary>
 	public bool isMine => !PhotonNetwork.inRoom || ownerId == PhotonNetwork.player.ID || (isSceneView && PhotonNetwork.isMasterClient);
-
-	public static PhotonView Get(Component component) => component.GetComponent<PhotonView>();
-	public static PhotonView Get(GameObject gameObj) => gameObj.GetComponent<PhotonView>();
 
 	/// <summary>Runs the [PunRPC] method on this object now when the target includes this client; remote clients do not exist.</summary>
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
@@ -105,33 +95,23 @@ public class PhotonView : MonoBehaviour
 		return list.ToArray();
 	}
 
-	/// <summary>One serialization tick on the owner: ObservedComponents, or else every IPunObservable on this object, write to one stream.</summary>
-	internal void SerializeWrite() => LastSerialized = Serialize(new PhotonStream(true, null), PhotonNetwork.player);
+	/// <summary>One serialization tick on the owner: every IPunObservable on this object writes to one stream.</summary>
+	internal void SerializeWrite() => Serialize(new PhotonStream(true, null), PhotonNetwork.player);
 
 	/// <summary>The owner's data reaching this copy: the same components read it in the same order.</summary>
 	internal void SerializeRead(object[] data) => Serialize(new PhotonStream(false, data), owner);
 
-	object[] Serialize(PhotonStream stream, PhotonPlayer sender)
+	void Serialize(PhotonStream stream, PhotonPlayer sender)
 	{
 		var info = new PhotonMessageInfo(sender, PhotonNetwork.time, this);
-		var observed = ObservedComponents?.Where(x => x != null).ToList() ?? new List<Component>();
-		if (observed.Count == 0) observed = GetComponents<Component>().Where(x => x is IPunObservable).ToList();
-		foreach (var c in observed)
-			try
-			{
-				if (c is IPunObservable o) o.OnPhotonSerializeView(stream, info);
-				else if (c is MonoBehaviour mb) mb.Send("OnPhotonSerializeView", stream, info);
-			}
+		foreach (var o in GetComponents<Component>().OfType<IPunObservable>())
+			try { o.OnPhotonSerializeView(stream, info); }
 			catch (Exception e) { Debug.LogException(e); }
-		return stream.ToArray();
 	}
 }
 
 namespace Photon
 {
-	/// <summary>PUN's MonoBehaviour base: a MonoBehaviour with photonView.</summary>
-	public class MonoBehaviour : UnityEngine.MonoBehaviour
-	{
-		public PhotonView photonView => PhotonView.Get(this);
-	}
+	/// <summary>PUN's MonoBehaviour base.</summary>
+	public class MonoBehaviour : UnityEngine.MonoBehaviour { }
 }
