@@ -2,7 +2,6 @@ using System;
 using UniRx;
 using UnityEngine;
 using UnityGame.Data;
-using UnityGame.Utility;
 
 namespace UnityGame.App
 {
@@ -45,8 +44,7 @@ namespace UnityGame.App
 		protected override void Awake()
 		{
 			base.Awake();
-			var view = GetComponent<PhotonView>();
-			tag = "Player" + (PhotonNetwork.inRoom && view ? view.ownerId.OwnerID() : PhotonUtility.MyID);
+			tag = "Player" + ID;
 			if (!_DataAvatar) return;
 			Avatar = new Presenter.Avatar(_DataAvatar, _Avatar, _Scaling);
 			var avatar = Manager.SaveManager.Instance ? Manager.SaveManager.Instance.Game.Avatar : new AvatarData { Ids = new[] { 1, 1, 0 } };
