@@ -122,14 +122,23 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Video_DoublesTheCoinsOnlyOnce()
+		public void Video_DoublesTheCoinsOnlyOnce_AndTheResultLeftNoLongerHearsTheAd()
 		{
 			Match(1, 0, 4, rank: true);
-			using var play = Result().Do("click Canvas/ButtonVideo", "click Canvas/ButtonVideo");
+			using var play = Result();
+			var video = Host.Shell.Find<Button>("Canvas/ButtonVideo");
+			play.Do("click Canvas/ButtonVideo", "click Canvas/ButtonVideo");
 			Assert.Equal("200", play.Text("Canvas/Coins/Text"));
 			Assert.Equal((200, 200), (Save.Coin, Save.Game.BattleLog.CoinTotal));
 			play.Do("click Canvas/ButtonTop", "wait 1.5");
 			Assert.Equal("Top", Scene);
+			var loaded = (UniRx.ReactiveProperty<bool>)UnityGame.Ad.AdVideo.StreamLoad;
+			try
+			{
+				loaded.Value = false;
+				Assert.True(video.interactable);
+			}
+			finally { loaded.Value = true; }
 		}
 
 		[Fact]

@@ -88,7 +88,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AvatarPreview_AppliesTheNumbers_FacesByTheDirection_AndPlacesTheMuzzleFlash()
+		public void AvatarPreview_AppliesTheNumbers_FacesByTheDirection_PlacesTheMuzzleFlash_AndALoadReplacesOneStillPending()
 		{
 			using var play = new Play("AvatarTest");
 			string[] Parts() => GameObject.Find("Canvas/Avatar").transform.Cast<Transform>().Select(x => x.name).ToArray();
@@ -108,6 +108,14 @@ namespace Tests
 			// Weapon 3's side flash (1.2, 0.1) lowered by 0.8, plus its side offset (0.05, 0) and body 2's hand (0.05, -0.05).
 			Near(new Vector3(1.3f, -0.75f, 0), Actor(2).Find("Effect").localPosition);
 			Assert.False(Actor(2).Find("Effect").gameObject.activeSelf);
+
+			var avatar = Actor(1).GetComponent<Provider>().Avatar;
+			avatar.Load(new AvatarData { Ids = new[] { 1, 3, 1 } });
+			avatar.Load(new AvatarData { Ids = new[] { 3, 3, 1 } });
+			play.Do("wait 0.1");
+			var parts = Actor(1).Cast<Transform>().Select(x => x.name).ToList();
+			Assert.Contains("Character/3", parts);
+			Assert.DoesNotContain("Character/1", parts);
 		}
 	}
 }

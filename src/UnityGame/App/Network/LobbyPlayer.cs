@@ -202,7 +202,8 @@ namespace UnityGame.App.Network
                     {
                         stampIdReq = x;
                         load();
-                    });
+                    })
+                    .AddTo(this);
             }
 
             gameObject.SetActiveChild(false);

@@ -174,12 +174,23 @@ namespace UnityGame.App.Presenter
 
             // 読み込み関数.
 			var load = new UnityAction<AvatarAsset, AvatarParts>((data, parts) => {
-                // Parts data is created lazily per slot and always emptied before loading, so a
-                // null asset leaves the slot empty rather than showing the old part.
+                // Parts data is created lazily per slot and always emptied before loading, and a
+                // load still pending for the slot is cancelled, so a null asset leaves the slot
+                // empty rather than showing the old part.
                 var apd = _AvatarPartsData[(int)parts] ?? (_AvatarPartsData[(int)parts] = new AvatarPartsData());
                 apd.Destroy();
+                apd.Dispose();
 
-				if(data == null) { return; }
+				if(data == null) {
+                    // The body's hands go with it; its data stays, as weapon and option placement read it.
+                    if(parts == AvatarParts.Character) {
+                        Enumerable.Range(0, _Hands.Length).ToList().ForEach(idx => {
+                            UnityEngine.Object.Destroy(_Hands[idx]);
+                            _Hands[idx] = null;
+                        });
+                    }
+                    return;
+                }
 				
                 var name = string.Format("{0}/{1}", data.AvatarParts, data.No);
                 var sortType = Sort.Type.BackMost;

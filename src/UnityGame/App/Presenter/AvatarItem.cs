@@ -73,7 +73,8 @@ namespace UnityGame.App.Presenter
                             additive.transform.SetLocalEulerAngleZ(HandRot[idx]);
                         });
                     }
-                });
+                })
+                .AddTo(this);
         }
     }
 }

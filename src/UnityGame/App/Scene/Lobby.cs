@@ -189,8 +189,8 @@ namespace UnityGame.App.Scene
 
 				observer.OnNext(((DisconnectCause)result).ToString());
 				observer.OnNext("Connection Failed");
-				// OnError ends the observer, but yield break only leaves this coroutine;
-				// ConnectRank and ConnectLocal still continue after the nested yield returns.
+				// yield break only leaves this coroutine; ConnectRank and ConnectLocal stop on
+				// their own once they see the client is not connected.
 				observer.OnError(null);
 				yield break;
 			}
@@ -204,6 +204,8 @@ namespace UnityGame.App.Scene
 		{
 			//ロビー接続
 			yield return ConnectLobby(observer);
+			if (!PhotonNetwork.connected)
+				yield break;
 
 			observer.OnNext("Join RandomRoom...");
 
@@ -284,10 +286,11 @@ namespace UnityGame.App.Scene
 			//判定
 			isJoined = false;
 			yield return joinRoom.StartAsCoroutine(x => isJoined = x);
-			// A failed join after creating still completes rather than errors, so isConnected is
-			// set even then.
 			observer.OnNext((isJoined) ? "JoinRoomSuccess" : "JoinRoomFailed");
-			observer.OnCompleted();
+			if (isJoined)
+				observer.OnCompleted();
+			else
+				observer.OnError(null);
 		}
 
 		/// <summary>
@@ -299,6 +302,8 @@ namespace UnityGame.App.Scene
 
 			//ロビー接続
 			yield return ConnectLobby(observer);
+			if (!PhotonNetwork.connected)
+				yield break;
 
 			//処理変更
 			switch (param.ConnectType)
@@ -362,11 +367,13 @@ namespace UnityGame.App.Scene
 				ro.CustomRoomPropertiesForLobby = Network.Config.MatchingParam.Select(x=>(string)(x.Key)).ToArray();
 
 				//ルーム立てて入室
-				PhotonNetwork.CreateRoom(null, ro, TypedLobby.Default);
-
-				//判定
+				// A request that cannot be sent gets no callback, so it is taken as failed at once.
 				bool isJoined = false;
-				yield return joinRoom.StartAsCoroutine(x => isJoined = x);
+				if (PhotonNetwork.CreateRoom(null, ro, TypedLobby.Default))
+				{
+					//判定
+					yield return joinRoom.StartAsCoroutine(x => isJoined = x);
+				}
 				observer.OnNext((isJoined) ? "create Room Success" : "create Room Failed");
 				if(isJoined)
 				{
@@ -395,12 +402,10 @@ namespace UnityGame.App.Scene
 			joinRandomRoomStream.Connect();
 
 			observer.OnNext("Join RandomRoom...");
-			// The call's return value is ignored; a failed send leaves the wait to the failure
-			// callbacks.
-			PhotonNetwork.JoinRandomRoom(Network.Config.MatchingParam, 0);
-
+			// A request that cannot be sent gets no callback, so it is taken as failed at once.
 			bool isJoined = false;
-			yield return joinRandomRoomStream.StartAsCoroutine(x => isJoined = x);
+			if (PhotonNetwork.JoinRandomRoom(Network.Config.MatchingParam, 0))
+				yield return joinRandomRoomStream.StartAsCoroutine(x => isJoined = x);
 			if (isJoined)
 			{
 				observer.OnNext(string.Format("Join Success. playerID : {0}", PhotonNetwork.player.ID));

@@ -83,7 +83,7 @@ namespace UnityGame.App.Scene
                                                                                 }));
             // The video button is usable and animated only while the ad stream reports a loaded
             // video.
-            AdVideo.StreamLoad                  .Subscribe(x => { _BtnVideo.interactable = x; _BtnVideo.GetComponent<Animator>().enabled = x; });
+            AdVideo.StreamLoad                  .Subscribe(x => { _BtnVideo.interactable = x; _BtnVideo.GetComponent<Animator>().enabled = x; }).AddTo(this);
 
             var data = (isRank ? _DataBattle.RankMatch : _DataBattle.LocalMatch);
             int lmIndex = Mathf.Clamp(4 - BattleLog.PlayerNum, 0, 3);

@@ -36,6 +36,7 @@ namespace UnityGame.App.Action.Player
             var ability = GetComponent<Ability>();
 
             GameObject star = default;
+            GameObject skull = default;
             var provider = GetComponent<Provider>();
             this.ReceiveRPCAsObservable()
                 .Where(x => (EventType)x[0] == EventType.Star)
@@ -43,13 +44,17 @@ namespace UnityGame.App.Action.Player
                 .Subscribe(x =>
                 {
                     // Any running effect is removed before a new one is shown, so repeated true
-                    // values never stack instances. A false value only clears the effect.
+                    // values never stack instances. A false value only clears the effect; the
+                    // skull's tint and hidden avatar effect stay while the skull is active.
                     if (star != null)
                     {
                         Destroy(star);
                         star = null;
-                        GetComponentsInChildren<SpriteRenderer>().ToList().ForEach(y => y.color = Color.white);
-                        provider.Avatar.SetActiveEffect(true);
+                        if (skull == null)
+                        {
+                            GetComponentsInChildren<SpriteRenderer>().ToList().ForEach(y => y.color = Color.white);
+                            provider.Avatar.SetActiveEffect(true);
+                        }
                     }
                     if(x)
                     {
@@ -58,7 +63,6 @@ namespace UnityGame.App.Action.Player
                     }
 
                 });
-            GameObject skull = default;
             this.ReceiveRPCAsObservable()
                 .Where(x => (EventType)x[0] == EventType.Skull)
                 .Select(x => (bool)x[1])
@@ -69,7 +73,8 @@ namespace UnityGame.App.Action.Player
                         Destroy(skull);
                         skull = null;
                         GetComponentsInChildren<SpriteRenderer>().ToList().ForEach(y => y.color = Color.white);
-                        provider.Avatar.SetActiveEffect(true);
+                        if (star == null)
+                            provider.Avatar.SetActiveEffect(true);
                     }
                     if(x)
                     {
