@@ -7,7 +7,7 @@ namespace UnityGame.App
 		/// <summary>
 		/// 現在のアプリバージョン.
 		/// </summary>
-		public const int AppVerision = 2;
+		public const int AppVersion = 2;
 		/// <summary>
 		/// 通信のバージョン、この値が違う環境とはマッチングできない.
 		/// </summary>

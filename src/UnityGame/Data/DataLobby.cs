@@ -28,7 +28,7 @@ namespace UnityGame.Data
 		/// </summary>
 		/// <returns>The matching class.</returns>
 		/// <param name="coinTotal">Total coins earned.</param>
-		public MatchingClass GetMatcingClass(int coinTotal)
+		public MatchingClass GetMatchingClass(int coinTotal)
 		{
 			var ret = (MatchingClass)0;
 			var count = System.Math.Min(MatchingCoin.Count, System.Enum.GetValues(typeof(MatchingClass)).Length);

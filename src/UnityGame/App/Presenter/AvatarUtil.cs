@@ -56,7 +56,7 @@ namespace UnityGame.App.Presenter
             
             // When selfData has no Reference entry at this index, the first Where filters out
             // every item, so the FirstOrDefault().No inside is never reached.
-            var defalut = body.Parameters
+            var fallback = body.Parameters
                 .Where(x => selfData.Parameters.Any(y => y.ParameterType == ParameterType.Reference && y.Index == dataIndex))
                 .Where(x => x.ParameterType == type)
                 .Where(x => x.AvatarParts == parts)
@@ -66,7 +66,7 @@ namespace UnityGame.App.Presenter
                     .FirstOrDefault().No)
                 .FirstOrDefault();
             
-            return opt ?? defalut;
+            return opt ?? fallback;
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace UnityGame.App.Presenter
                 .Where(x => x.Index == dataIndex)
                 .FirstOrDefault();
             
-            var defalut = body.Parameters
+            var fallback = body.Parameters
                 .Where(x => selfData.Parameters.Any(y => y.ParameterType == ParameterType.Reference && y.Index == dataIndex))
                 .Where(x => x.ParameterType == type)
                 .Where(x => x.AvatarParts == parts)
@@ -101,7 +101,7 @@ namespace UnityGame.App.Presenter
                 .Where(x => x.Direction == dir)
                 .FirstOrDefault();
             
-            return opt ?? defalut;
+            return opt ?? fallback;
         }
         
         /// <summary>

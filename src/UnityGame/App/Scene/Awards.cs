@@ -58,7 +58,7 @@ namespace UnityGame.App.Scene
       var isTransition = false;
       // A press already held when the scene starts is remembered, so its release does not skip the
       // screen.
-      var isTaping = Input.GetMouseButtonDown(0) || Input.GetMouseButton(0);
+      var isTapping = Input.GetMouseButtonDown(0) || Input.GetMouseButton(0);
       var updater = this.UpdateAsObservable().Where(_ => Input.GetMouseButtonUp(0));
       var es = this.GetComponentInChildren<EventSystem>();
 
@@ -79,9 +79,9 @@ namespace UnityGame.App.Scene
           SceneManager.Instance.Change(typeof(Result).Name);
         };
 
-      updater.Where(_ => !isTaping).Subscribe(_ => transition());
+      updater.Where(_ => !isTapping).Subscribe(_ => transition());
       // That first release only clears the flag, and the next release moves on.
-      updater.Where(_ => isTaping).Subscribe(_ => isTaping = false);
+      updater.Where(_ => isTapping).Subscribe(_ => isTapping = false);
 
       // After five seconds the scene moves on by itself if no tap already did.
       Observable.Timer(TimeSpan.FromSeconds(5.0)).First().Where(_ => !isTransition).Subscribe(_ => transition());

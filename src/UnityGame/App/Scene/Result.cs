@@ -68,7 +68,7 @@ namespace UnityGame.App.Scene
             // Matching class is recomputed from CoinTotal, which may have grown from this match's
             // and the video's coins; non-ranked matches return to the lobby with a connect type of
             // Both.
-            _BtnLobby    .OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Subscribe(_ => { Config.MatchingClass = _DataLobby.GetMatcingClass(SaveManager.Instance.Game.BattleLog.CoinTotal); transition(typeof(Lobby), (isRank ? null : new Local.SceneParam { ConnectType = Local.ConnectType.Both })); });
+            _BtnLobby    .OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Subscribe(_ => { Config.MatchingClass = _DataLobby.GetMatchingClass(SaveManager.Instance.Game.BattleLog.CoinTotal); transition(typeof(Lobby), (isRank ? null : new Local.SceneParam { ConnectType = Local.ConnectType.Both })); });
             _BtnTop      .OnClickAsObservable().ThrottleFirst(TimeSpan.FromSeconds(0.1f)).Subscribe(_ => transition(typeof(Top),    null));
             // The video reward adds totalScore once more, so the shown total doubles while the
             // button hides to prevent a second claim.

@@ -35,7 +35,7 @@ namespace UnityGame.App.Scene
 
             var transitionBattleLobby = new UnityAction(() =>
             {
-                var matchingClass = _DataLobby.GetMatcingClass(SaveManager.Instance.Game.BattleLog.CoinTotal);
+                var matchingClass = _DataLobby.GetMatchingClass(SaveManager.Instance.Game.BattleLog.CoinTotal);
                 Config.MatchingClass = matchingClass;
                 // The Top name is passed to the lobby as the scene parameter, marking where the
                 // player came from.

@@ -180,7 +180,7 @@ namespace UnityGame.App.Action.Player
 
             // Must run after spriteSetting, because it adds to the position that spriteSetting has
             // just reset, and it reads flipX to mirror the x offset.
-            var offsetExtention = new UnityAction<SpriteRenderer, AvatarAsset, DirectionType, int>((sr, target, dt, index) =>
+            var offsetExtension = new UnityAction<SpriteRenderer, AvatarAsset, DirectionType, int>((sr, target, dt, index) =>
             {
                 if (sr == null || target == null)
                     return;
@@ -234,7 +234,7 @@ namespace UnityGame.App.Action.Player
                 //新しい衣装表示アルゴリズム
                 spriteSetting(avatar.Body?.GetSpriteRenderer(), BodySettings[index], avatar.BodySprites?.Get(ak, 0));
                 spriteSetting(avatar.Weapon?.GetSpriteRenderer(), WeaponSettings[index],null);
-                offsetExtention(avatar.Weapon?.GetSpriteRenderer(), avatar.WeaponData, dt, 0);
+                offsetExtension(avatar.Weapon?.GetSpriteRenderer(), avatar.WeaponData, dt, 0);
 
                 var bodyData = avatar.BodyData;
                 // Null and destroyed renderers are dropped here. The row into HandSettings comes
@@ -268,7 +268,7 @@ namespace UnityGame.App.Action.Player
                         var kind = bodyData.Parameters.Where(x => x.ParameterType == ParameterType.SpriteChange).Where(x => x.Direction == dt).Where(x => x.AvatarParts == us.AvatarParts).Select(x => x.AvatarKind).DefaultIfEmpty(ak).First();
 
                         spriteSetting(sr, OptionSettings[index], avatar.OptionSprites?.Get(kind, i));
-                        offsetExtention(sr, us, dt, i);
+                        offsetExtension(sr, us, dt, i);
 
                         //ソーティング設定
                         var sorting = AvatarUtil.GetAvatarParameter(bodyData, ParameterType.SortingOrder, AvatarParts.Option, us, dt, i);
