@@ -11,12 +11,12 @@ public class PlayGameSound : MonoBehaviour
     private void Start()
     {
         SoundManager.Bgm bgm = SoundManager.Bgm.Battle;
-        // Design ids other than 0, 1 or 2 keep the default Battle track.
+        // Designs without a case keep the default Battle track.
         switch (Config.DesignId)
         {
-            case 0: bgm = SoundManager.Bgm.Battle; break;
-            case 1: bgm = SoundManager.Bgm.Battle2; break;
-            case 2: bgm = SoundManager.Bgm.Battle3; break;
+            case (int)StageDesign.Snow: bgm = SoundManager.Bgm.Battle; break;
+            case (int)StageDesign.Jungle: bgm = SoundManager.Bgm.Battle2; break;
+            case (int)StageDesign.Desert: bgm = SoundManager.Bgm.Battle3; break;
         }
         SoundManager.Instance?.PlayBgm(bgm);
     }

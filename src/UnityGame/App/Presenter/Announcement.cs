@@ -35,15 +35,15 @@ namespace UnityGame.App.Presenter
                     {
                         _IsFetch = true;
 
-                        // Only the first record is read; a server version above 2 means this build
-                        // is out of date.
+                        // Only the first record is read; a server version above AppVersion means
+                        // this build is out of date.
                         var ver = Convert.ToInt32(objList[0][FieldVersionName]);
 
                         // An update prompt takes the place of the news notice; the two are never
                         // shown together.
-                        if (ver > 2)
+                        if (ver > Define.AppVersion)
                         {
-                            var param = MessagePopup.GetParamOne(TextData.Get("Versionup")) as MessagePopup.PopupParam;
+                            var param = MessagePopup.GetParamOne(TextData.Get("Versionup"));
 
                             param.Callback0 = () =>
                             {

@@ -79,7 +79,7 @@ namespace UnityGame.App.Scene
 			this.OnJoinedRoomAsObservable()
 				.Subscribe(_ =>
 				{
-					var playerPrefab = PhotonNetwork.Instantiate("LobbyPlayer", Vector3.zero, Quaternion.identity, 0);
+					PhotonNetwork.Instantiate("LobbyPlayer", Vector3.zero, Quaternion.identity, 0);
 				});
 
 			this.OnPhotonPlayerConnectedAsObservable()
@@ -109,7 +109,7 @@ namespace UnityGame.App.Scene
 			PhotonNetwork.player.NickName = save.PlayerName;
 
 			//接続
-			PhotonNetwork.ConnectUsingSettings("1.1.0");
+			PhotonNetwork.ConnectUsingSettings(Define.NetworkVersion);
 			// These flags are set after ConnectUsingSettings starts; they take effect because the
 			// lobby join and scene sync happen on later callbacks.
 			PhotonNetwork.autoJoinLobby = true;
@@ -259,7 +259,7 @@ namespace UnityGame.App.Scene
 
 			//ルームオプション
 			var ro = new RoomOptions();
-			ro.MaxPlayers = 4;
+			ro.MaxPlayers = Define.PlayerMax;
 			ro.IsOpen = true;
 			ro.IsVisible = true;
 			// A new room is tagged with the saved class, not the last class tried in the loop.
@@ -360,7 +360,7 @@ namespace UnityGame.App.Scene
 
 				//ルームオプション
 				var ro = new RoomOptions();
-				ro.MaxPlayers = 4;
+				ro.MaxPlayers = Define.PlayerMax;
 				ro.IsOpen = true;
 				ro.IsVisible = true;
 				ro.CustomRoomProperties = Network.Config.MatchingParam;

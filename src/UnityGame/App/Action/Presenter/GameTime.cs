@@ -63,7 +63,7 @@ public class GameTime : MonoBehaviour, IObservableEx<float>
 
 
                 // The flag makes the warning fire once, in the final minute, but not at zero.
-                if (isHurryup == false && rem > 0 && rem <= 60)
+                if (isHurryup == false && rem > 0 && rem <= SuddenDeathSec)
                 {
                     isHurryup = true;
 
