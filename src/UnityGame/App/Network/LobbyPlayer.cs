@@ -54,7 +54,6 @@ namespace UnityGame.App.Network
                 avatarData = SaveManager.Instance.Game.Avatar;
             }
 
-            var uiRoot = GameObject.FindWithTag("Canvas/Root")?.transform;
             var go = Instantiate(_PrefabUI);
 
             var ui = go.GetComponent<Presenter.LobbyPlayer>();

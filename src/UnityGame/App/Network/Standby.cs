@@ -55,8 +55,7 @@ namespace UnityGame.App.Network
                 for (var i = 0; i < 1; i++)
                 {
                     var set = stage.StartSet[i];
-                    var ii = Resources.Load<GameObject>("Player");
-                    var go = Instantiate(ii, set.Pos, Quaternion.identity);
+                    var go = Instantiate(Resources.Load<GameObject>("Player"), set.Pos, Quaternion.identity);
 
                     go.GetComponent<Provider>().Rotation = set.Rot;
                 }
@@ -112,14 +111,7 @@ namespace UnityGame.App.Network
                 {
                     canceller.Dispose();
 
-                    if (PhotonNetwork.inRoom)
-                    {
-                        _StreamStartTime.Value = x;
-                    }
-                    else
-                    {
-                        _StreamStartTime.Value = x;
-                    }
+                    _StreamStartTime.Value = x;
                 },
                     _ =>
                     {
@@ -133,7 +125,7 @@ namespace UnityGame.App.Network
             this.SerializeViewWrite()
                 .Subscribe(x =>
                 {
-                    syncReady.ToList().ForEach(xx => { x.SendNext(xx); });
+                    syncReady.ToList().ForEach(ready => { x.SendNext(ready); });
                 });
 
             this.SerializeViewRead()

@@ -278,7 +278,7 @@ namespace UnityGame.App.Presenter
 
                           // A missing entry passes null, which clears the slot and never raises
                           // loadStream for it.
-                          load((AvatarAsset)data, (AvatarParts)i);
+                          load(data, (AvatarParts)i);
                       });
 
             // 手の生成.

@@ -28,11 +28,7 @@ public class Ability : MonoBehaviour
 
         // Polls every frame until the local player's object exists, then stops polling.
         disposable = this.UpdateAsObservable()
-            .Select(_ =>
-            {
-                var objPlayer = GameObject.FindGameObjectWithTag($"Player{id}");
-                return objPlayer;
-            })
+            .Select(_ => GameObject.FindGameObjectWithTag($"Player{id}"))
             .Where(x => x != null)
             .Subscribe(x =>
             {   

@@ -47,7 +47,7 @@ namespace UnityGame.App.Action.Presenter
                         {
                             var defaultAngleY = this.transform.rotation.eulerAngles.y;
                             // Ping-pong 2 swings out by 5 degrees and back twice.
-                            LeanTween.rotateY(this.gameObject, defaultAngleY + 5.0f, 0.3f).setLoopPingPong((int)2);
+                            LeanTween.rotateY(this.gameObject, defaultAngleY + 5.0f, 0.3f).setLoopPingPong(2);
                         };
                     }
                     break;
@@ -58,9 +58,9 @@ namespace UnityGame.App.Action.Presenter
                         {
                             var default_z = this.transform.localPosition.z;
                             // Two small 0.025 bounces, then one larger 0.05 bounce.
-                            LeanTween.moveLocalZ(this.gameObject, default_z + 0.025f, 0.2f).setLoopPingPong((int)2).setOnComplete(() =>
+                            LeanTween.moveLocalZ(this.gameObject, default_z + 0.025f, 0.2f).setLoopPingPong(2).setOnComplete(() =>
                             {
-                                LeanTween.moveLocalZ(this.gameObject, default_z + 0.05f, 0.2f).setLoopPingPong((int)1);
+                                LeanTween.moveLocalZ(this.gameObject, default_z + 0.05f, 0.2f).setLoopPingPong(1);
                             });
                         };
                     }
