@@ -76,16 +76,16 @@ namespace UnityGame.App.Presenter
             click?.Where(__ => selecting != null).Subscribe(_ =>
             {
                 // アバターのDataオブジェクトが欲しいだけ
-                var item = selecting.AvatarData;
-                CheckRelease(item.ReleaseData, item.No, selecting,
+                var asset = selecting.AvatarData;
+                CheckRelease(asset.ReleaseData, asset.No, selecting,
                     () =>
                     {
                         // The saved id is written and stored only inside the callback that
                         // CheckRelease receives.
                         Check(selecting);
-                        saveAvatar.Ids[(int)_AvatarParts] = item.No;
+                        saveAvatar.Ids[(int)_AvatarParts] = asset.No;
                         SaveManager.Instance.Save();
-                        _StreamSelect?.OnNext(item.No);
+                        _StreamSelect?.OnNext(asset.No);
                     });
                 
             });

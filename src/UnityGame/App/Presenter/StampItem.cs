@@ -28,8 +28,8 @@ namespace UnityGame.App.Presenter
           var avatar = x.GetComponent<PrefabAvatar>();
           // A stamp counts as unlocked when it needs no release or the save holds a Stamp release
           // with its number. Otherwise AddImage gets true as its second argument.
-          var isImage = this.StampData.ReleaseData.Type == ReleaseData.ReleaseType.Free || save.Any(y => y.Category == ReleaseId.CategoryId.Stamp && y.Id == this.StampData.No);
-          var parent = this.AddImage(avatar.Data, !isImage);
+          var isUnlock = this.StampData.ReleaseData.Type == ReleaseData.ReleaseType.Free || save.Any(y => y.Category == ReleaseId.CategoryId.Stamp && y.Id == this.StampData.No);
+          var parent = this.AddImage(avatar.Data, !isUnlock);
           parent.transform.localScale = Vector3.one * this.Scale;
           if (avatar.Prefab)
           {

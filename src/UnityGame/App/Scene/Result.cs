@@ -86,11 +86,11 @@ namespace UnityGame.App.Scene
             AdVideo.StreamLoad                  .Subscribe(x => { _BtnVideo.interactable = x; _BtnVideo.GetComponent<Animator>().enabled = x; }).AddTo(this);
 
             var data = (isRank ? _DataBattle.RankMatch : _DataBattle.LocalMatch);
-            int lmIndex = Mathf.Clamp(Define.PlayerMax - BattleLog.PlayerNum, 0, 3);
+            int rankOffset = Mathf.Clamp(Define.PlayerMax - BattleLog.PlayerNum, 0, 3);
             // Rank reward index is shifted by PlayerMax - PlayerNum (clamped 0..3), so fewer players
             // start deeper in the table; e.g. 3 players, rank 1 reads Ranking[1], and the sum is
             // clamped so a large rank never exceeds the table.
-            int rank = (BattleLog.Ranking > 0 ? data.Ranking[lmIndex + Mathf.Clamp(BattleLog.Ranking, 1, data.Ranking.Length) - 1] : 0);
+            int rank = (BattleLog.Ranking > 0 ? data.Ranking[rankOffset + Mathf.Clamp(BattleLog.Ranking, 1, data.Ranking.Length) - 1] : 0);
             // Kill counts above the table length reuse the last entry; zero or negative kills give
             // no coins.
             int kill = (BattleLog.Kill    > 0 ? data.Kill   [Mathf.Clamp(BattleLog.Kill,    1, data.Kill   .Length) - 1] : 0);

@@ -260,25 +260,25 @@ namespace UnityGame.App.Action.Player
                 {
                     var i = avatar.Options.IndexOf(obj);
                     var sr = obj.GetSpriteRenderer();
-                    var us = avatar.OptionData;
-                    if (sr != null && bodyData != null && us != null)
+                    var optionData = avatar.OptionData;
+                    if (sr != null && bodyData != null && optionData != null)
                     {
                         // A SpriteChange parameter on the body for this facing and part can swap
                         // the option sprite; with no such parameter the facing's own kind is used.
-                        var kind = bodyData.Parameters.Where(x => x.ParameterType == ParameterType.SpriteChange).Where(x => x.Direction == dt).Where(x => x.AvatarParts == us.AvatarParts).Select(x => x.AvatarKind).DefaultIfEmpty(ak).First();
+                        var kind = bodyData.Parameters.Where(x => x.ParameterType == ParameterType.SpriteChange).Where(x => x.Direction == dt).Where(x => x.AvatarParts == optionData.AvatarParts).Select(x => x.AvatarKind).DefaultIfEmpty(ak).First();
 
                         spriteSetting(sr, OptionSettings[index], avatar.OptionSprites?.Get(kind, i));
-                        offsetExtension(sr, us, dt, i);
+                        offsetExtension(sr, optionData, dt, i);
 
                         //ソーティング設定
-                        var sorting = AvatarUtil.GetAvatarParameter(bodyData, ParameterType.SortingOrder, AvatarParts.Option, us, dt, i);
+                        var sorting = AvatarUtil.GetAvatarParameter(bodyData, ParameterType.SortingOrder, AvatarParts.Option, optionData, dt, i);
                         // A sorting entry on the body for the option overrides the option's own
                         // entries, and when neither gives one it falls back to Sort.Type.Option.
-                        sr.sortingOrder = Sort.GetValue(sorting != null ? sorting.SortingType : us.Parameters.Where(x => x.ParameterType == ParameterType.SortingOrder).Where(x => x.Direction == dt).Where(x => x.Index == i).Select(x => x.SortingType).DefaultIfEmpty(Sort.Type.Option).First());
+                        sr.sortingOrder = Sort.GetValue(sorting != null ? sorting.SortingType : optionData.Parameters.Where(x => x.ParameterType == ParameterType.SortingOrder).Where(x => x.Direction == dt).Where(x => x.Index == i).Select(x => x.SortingType).DefaultIfEmpty(Sort.Type.Option).First());
 
                         //スケール、回転設定
-                        sr.transform.localScale = AvatarUtil.GetScale(bodyData, us, dt, i) * avatar.Scaling;
-                        var rotation = AvatarUtil.GetRotation(bodyData, us, dt, i);
+                        sr.transform.localScale = AvatarUtil.GetScale(bodyData, optionData, dt, i) * avatar.Scaling;
+                        var rotation = AvatarUtil.GetRotation(bodyData, optionData, dt, i);
                         // The rotation is used as-is only for the side facing at index 2. The
                         // other facings use it negated, so index 3 mirrors index 2.
                         sr.transform.localRotation = Quaternion.Euler(0, 0, rotation * (dt == DirectionType.Side && index != 3 ? 1 : -1));

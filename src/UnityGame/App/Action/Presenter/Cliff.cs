@@ -86,12 +86,12 @@ public class Cliff : MonoBehaviour
         int nX = Mathf.FloorToInt(transform.position.x);
         int nY = Mathf.FloorToInt(transform.position.z);
 
-        bool[] ck = CheckOffset
+        bool[] neighbours = CheckOffset
             .Select(x => IsCliff(floor.GetNo(nX + x.x, nY + x.y)))
             .ToArray();
         // The first fully matching row wins; with no match, such as no cliff neighbours, the
         // sprite is left unchanged.
-        int spriteIndex = CheckFlag.ToList().FindIndex(x => IsCheck(x, ck));
+        int spriteIndex = CheckFlag.ToList().FindIndex(x => IsCheck(x, neighbours));
 
         var renderer = GetComponent<SpriteRenderer>();
         if (spriteIndex >= 0)
@@ -113,10 +113,10 @@ public class Cliff : MonoBehaviour
         }
     }
 
-    bool IsCheck(bool[] ary, bool[] ck)
+    bool IsCheck(bool[] flags, bool[] neighbours)
     {
         // True only when every flag equals its neighbour result.
-        return Enumerable.Range(0, ary.Length).Any(x => ary[x] != ck[x]) == false;
+        return Enumerable.Range(0, flags.Length).Any(x => flags[x] != neighbours[x]) == false;
     }
 
 }

@@ -56,11 +56,11 @@ namespace UnityGame.App.Action.Presenter
                         interval = 2.0f;
                         act = () =>
                         {
-                            var default_z = this.transform.localPosition.z;
+                            var defaultZ = this.transform.localPosition.z;
                             // Two small 0.025 bounces, then one larger 0.05 bounce.
-                            LeanTween.moveLocalZ(this.gameObject, default_z + 0.025f, 0.2f).setLoopPingPong(2).setOnComplete(() =>
+                            LeanTween.moveLocalZ(this.gameObject, defaultZ + 0.025f, 0.2f).setLoopPingPong(2).setOnComplete(() =>
                             {
-                                LeanTween.moveLocalZ(this.gameObject, default_z + 0.05f, 0.2f).setLoopPingPong(1);
+                                LeanTween.moveLocalZ(this.gameObject, defaultZ + 0.05f, 0.2f).setLoopPingPong(1);
                             });
                         };
                     }
