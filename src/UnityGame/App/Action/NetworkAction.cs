@@ -53,7 +53,7 @@ namespace UnityGame.App.Action
         /// </summary>
         public void RPC(PhotonTargets target, params object[] args)
         {
-            var values = args.Select(x => x is Enum ? (object)Convert.ToInt32(x) : x).ToArray();
+            var values = args.Select(x => x is Enum ? Convert.ToInt32(x) : x).ToArray();
             _View.RPC(nameof(RPCReceiver.OnReceiveRPC), target, Key, values);
         }
 

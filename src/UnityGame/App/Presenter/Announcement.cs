@@ -56,9 +56,9 @@ namespace UnityGame.App.Presenter
                         }
                         else
                         {
-                            var isFlag = Convert.ToBoolean(objList[0][FieldInfoName]);
+                            var isInfo = Convert.ToBoolean(objList[0][FieldInfoName]);
 
-                            if (isFlag)
+                            if (isInfo)
                             {
                                 var param = MessagePopup.GetParamOne(objList[0][FieldInfoTextName].ToString());
 

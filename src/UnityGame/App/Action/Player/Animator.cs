@@ -243,7 +243,7 @@ namespace UnityGame.App.Action.Player
                 avatar.Hands.Select(x => x?.GetSpriteRenderer()).Where(x => x).ToList().ForEach(x =>
                 {
                     var i = avatar.Hands.ToList().IndexOf(x.gameObject);
-                    spriteSetting(x as SpriteRenderer, HandSettings[i, index], null);
+                    spriteSetting(x, HandSettings[i, index], null);
 
                     var hand = AvatarUtil.GetHandOffset(bodyData, dt);
                     if (hand != null)

@@ -67,7 +67,7 @@ namespace UnityGame.App.Action.Player
             GetComponent<IChanger>()?.OnChanger().Subscribe(x =>
             {
                 _Dir = x;
-                _Target = CanEnter(transform.position + x) ? transform.position + x : (Vector3?)null;
+                _Target = CanEnter(transform.position + x) ? transform.position + x : null;
             }).AddTo(this);
         }
 

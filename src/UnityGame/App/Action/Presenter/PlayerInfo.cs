@@ -47,12 +47,12 @@ namespace UnityGame.App.Action.Presenter
         /// <summary>
         /// ゲージ表示切り替え
         /// </summary>
-        /// <param name="actived">枠表示</param>
-        public void SetGauge(bool actived)
+        /// <param name="active">枠表示</param>
+        public void SetGauge(bool active)
         {
             if (_Frame != null)
             {
-                _Frame.gameObject.SetActive(actived);
+                _Frame.gameObject.SetActive(active);
             }
         }
 
