@@ -73,6 +73,7 @@ namespace UnityGame.Develop
 							if(y == Data.AvatarParts.Weapon) {
 								if (eft != null
 									&& provider.Avatar.WeaponData != null) {
+									Vector2 height = App.Presenter.AvatarUtil.CalcOffset (provider.Avatar.BodyData, provider.Avatar.WeaponData, dt, 0);
 									var parameters = provider.Avatar.WeaponData.Parameters.Where (z => z.ParameterType == ParameterType.Effect).ToList ();
 									// One slot per _DirIndex value: 0 forward, 1 backward, 2 side,
 									// 3 mirrored side.

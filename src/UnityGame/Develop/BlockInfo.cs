@@ -21,7 +21,7 @@ namespace UnityGame.Develop
 		/// </summary>
 		private void Output()
 		{
-			// Includes blocks on inactive children is not requested, so only active blocks are
+			// Blocks under inactive children are left out, so only active blocks are
 			// listed.
 			List<App.Action.Object.Block> blocks = this.GetComponentsInChildren<App.Action.Object.Block> ().ToList ();
 			StringBuilder text = new StringBuilder ();
